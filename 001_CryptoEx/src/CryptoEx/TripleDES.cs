@@ -1,0 +1,237 @@
+using System;
+using System.IO;
+using System.Security.Cryptography;
+
+namespace CryptoEx
+{
+	/// <summary>
+	/// TripleDES class
+	/// </summary>
+	public class TripleDES : IDisposable
+	{
+		private TripleDESCryptoServiceProvider DESer;
+
+		/// <summary>
+		/// default constructor
+		/// </summary>
+		public TripleDES()
+		{
+			//create instance of TripleDES
+			DESer = new TripleDESCryptoServiceProvider();
+		}
+
+        /// <summary>
+        /// encrypt a block of 8 bytes
+        /// </summary>
+        /// <param name="plain">plain bytes</param>
+        /// <param name="start">start index</param>
+        /// <returns>encrypted bytes</returns>
+		public byte[] EncryptBytes(byte[] plain, int start)
+		{
+			byte[] cyph = new byte[8];
+			ICryptoTransform t = DESer.CreateEncryptor();
+			t.TransformBlock(plain, start, 8, cyph, 0);
+			return cyph;
+		}
+        /// <summary>
+        /// encrypt a string of any length
+        /// </summary>
+        /// <param name="PlainText">plain string</param>
+        /// <returns>encrypted bytes</returns>
+        public byte[] EncryptString(string PlainText)
+        {
+            MemoryStream memstream = new MemoryStream();
+            CryptoStream crystream = new CryptoStream(memstream, DESer.CreateEncryptor(), CryptoStreamMode.Write);
+            StreamWriter swriter = new StreamWriter(crystream);
+            swriter.Write(PlainText);
+            swriter.Close();
+            crystream.Close();
+            byte[] cyph = memstream.ToArray();
+            memstream.Close();
+            return cyph;
+        }
+        /// <summary>
+        /// decrypt a block of 8 bytes
+        /// </summary>
+        /// <param name="code">encrypted bytes</param>
+        /// <param name="start">start index</param>
+        /// <returns>plain bytes</returns>
+		public byte[] DecryptBytes(byte[] code, int start)
+		{
+			byte[] plain = new byte[8];
+			ICryptoTransform t = DESer.CreateDecryptor();
+			t.TransformBlock(code, start, 8, plain,0);
+			t.TransformBlock(code, start, 8, plain,0);
+			return plain;
+		}
+        /// <summary>
+        /// decrypt bytes into a string
+        /// </summary>
+        /// <param name="CypherText">encrypted bytes</param>
+        /// <returns>plain string</returns>
+        public string DecryptString(byte[] CypherText)
+        {
+            MemoryStream memstream = new MemoryStream(CypherText);
+            CryptoStream crystream = new CryptoStream(memstream, DESer.CreateDecryptor(), CryptoStreamMode.Read);
+            StreamReader sreader = new StreamReader(crystream);
+            string str = sreader.ReadToEnd();
+            sreader.Close();
+            crystream.Close();
+            memstream.Close();
+            return str;
+        }
+
+        /// <summary>
+        /// generate random key
+        /// </summary>
+		public void GenerateKey()
+		{
+			DESer.GenerateKey();
+		}
+
+        /// <summary>
+        /// generate random IV
+        /// </summary>
+		public void GenerateIV()
+		{
+			DESer.GenerateIV();
+		}
+
+        /// <summary>
+        /// check if the key is a semi-weak key, DES only
+        /// </summary>
+		public bool IsSemiWeakKey(byte[] Key)
+		{
+			return DESCryptoServiceProvider.IsSemiWeakKey(Key);
+		}
+
+        /// <summary>
+        /// check if the key is a weak key, DES only
+        /// </summary>
+		public bool IsWeakKey(byte[] Key)
+		{
+			return DESCryptoServiceProvider.IsWeakKey(Key);
+		}
+
+        /// <summary>
+        /// block size
+        /// </summary>
+		public int BlockSize
+		{
+			get 
+			{
+				return DESer.BlockSize;
+			}
+			set
+			{
+				DESer.BlockSize = value;
+			}
+		}
+
+        /// <summary>
+        /// DLL version number
+        /// </summary>
+		public double DLLversion
+		{
+			get 
+			{
+				return MD5.version;
+			}
+		}
+
+        /// <summary>
+        /// mode: 1->CBC 2->ECB 3->OFB 4->CFB 5->CTS
+        /// </summary>
+        public int Mode
+        {
+            get
+            {
+                return (int)DESer.Mode;
+            }
+            set
+            {
+                DESer.Mode = (System.Security.Cryptography.CipherMode)value;
+            }
+        }
+
+        /// <summary>
+        /// initialization vector, array of bytes
+        /// </summary>
+		public byte[] IV
+		{
+			get 
+			{
+				return DESer.IV;
+			}
+			set
+			{
+				DESer.IV = value;
+			}
+		}
+
+		/// <summary>
+		/// key, array of bytes
+		/// </summary>
+		public byte[] Key
+		{
+			get 
+			{
+				return DESer.Key;
+			}
+			set
+			{
+				DESer.Key = value;
+			}
+		}
+
+        /// <summary>
+        /// key size, integer
+        /// </summary>
+        public int KeySize
+        {
+            get
+            {
+                return DESer.KeySize;
+            }
+            set
+            {
+                DESer.KeySize = value;
+            }
+        }
+
+        /// <summary>
+        /// legal block sizes, integer[]
+        /// </summary>
+		public int[] LegalBlockSizes
+		{
+			get
+			{
+				int[] i = new int[3];
+				i[0] = DESer.LegalBlockSizes[0].MaxSize;
+				i[1] = DESer.LegalBlockSizes[0].MinSize;
+				i[2] = DESer.LegalBlockSizes[0].SkipSize;
+				return i;
+			}
+		}
+
+        /// <summary>
+        /// legal key sizes, integer[]
+        /// </summary>
+		public int[] LegalKeySizes
+		{
+			get
+			{
+				int[] i = new int[3];
+				i[0] = DESer.LegalKeySizes[0].MaxSize;
+				i[1] = DESer.LegalKeySizes[0].MinSize;
+				i[2] = DESer.LegalKeySizes[0].SkipSize;
+				return i;
+			}
+		}
+
+        public void Dispose()
+        {
+            DESer = null;
+        }
+	}
+}
