@@ -1,6 +1,7 @@
 // Stand-in for the program's outside XML library (XML.XMLReader, XML.XMLWriter), which no
 // registry serves: it hands the work to System.Xml, writing indented UTF-8 and reporting every
-// node, whitespace included.
+// node, whitespace included. The reader reads the whole file at Open, leaving it free.
+using System.IO;
 using System.Text;
 using System.Xml;
 
@@ -49,7 +50,7 @@ namespace XML
 
         public void Open(string Path)
         {
-            r = new XmlTextReader(Path);
+            r = new XmlTextReader(new MemoryStream(File.ReadAllBytes(Path)));
             r.WhitespaceHandling = WhitespaceHandling.All;
         }
 

@@ -2,10 +2,8 @@ using System;
 using System.Drawing;
 using System.Data;
 using System.Windows.Forms;
-using main;
 using Email;
 using Door;
-using SMS;
 using Microsoft.WindowsMobile.PocketOutlook;
 using Listview;
 using Regex;
@@ -14,7 +12,6 @@ using BinaryFile;
 using Bitwise;
 using CryptoEx;
 using HTTP;
-using Other;
 using draleVik.draleVik;
 
 namespace Dbasic

@@ -6,9 +6,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Reflection;
 using System.Net;
-using Dbasic.SMAPI.Outlook;
 using Dbasic.EnhancedControls;
-using main;
 
 namespace Dbasic
 {
@@ -204,7 +202,7 @@ public partial class b4p
             timeFormat = "HH:mm";
             tdRunning = System.Threading.Thread.CurrentThread;
             // CodeBase holds a path in file-URL form. When it starts with "file:\", those 6
-            // characters are stripped to leave a directory path.
+            // characters are stripped to leave a directory path; the Unix form "file:/" loses 5.
             b4pdir = Path.GetDirectoryName( Assembly.GetExecutingAssembly().GetName().CodeBase );
             cPPC = "true";
             if ( b4pdir.StartsWith( "file:\\" ) )
@@ -215,6 +213,8 @@ public partial class b4p
                 if ( System.Environment.OSVersion.Platform != PlatformID.WinCE )
                     cPPC = "false";
             }
+            else if ( b4pdir.StartsWith( "file:/" ) )
+                b4pdir = b4pdir.Remove( 0, 5 );
             var__main_args = args;
             initialize();
             _globals();

@@ -1,0 +1,158 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Dbasic;
+using Dbasic.EnhancedControls;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts the real program on its own STA thread, as its Main does, and acts on it from its UI
+/// thread. Every MessageBox is recorded as "caption|text" and answered with Answer.
+/// </summary>
+public sealed class ProgramDriver : IDisposable
+{
+    public static readonly string Dir = Path.GetDirectoryName(new Uri(typeof(b4p).Assembly.CodeBase).LocalPath);
+    public static readonly string ShellLog = Path.Combine(Dir, "shell.log");
+    public readonly List<string> Dialogs = new List<string>();
+    public string Answer = "OK";
+    public b4p Program;
+    private readonly Thread thread;
+    private CEnhancedForm ui;
+
+    static ProgramDriver()
+    {
+        // The shell that Other.Shell hands files to: records each file it is asked to open.
+        string bin = Path.Combine(Dir, "fakeshell");
+        Directory.CreateDirectory(bin);
+        File.WriteAllText(Path.Combine(bin, "xdg-open"), "#!/bin/sh\necho \"$@\" >> '" + ShellLog + "'\n");
+        System.Diagnostics.Process.Start("chmod", "+x " + Path.Combine(bin, "xdg-open")).WaitForExit();
+        Environment.SetEnvironmentVariable("PATH", bin + ":" + Environment.GetEnvironmentVariable("PATH"));
+    }
+
+    /// <summary>
+    /// settings and journal are the files the program finds at its start; null removes them.
+    /// </summary>
+    public ProgramDriver(string settings = null, string journal = null)
+    {
+        Write("settings.xml", settings);
+        Write("journal.xml", journal);
+        File.Delete(ShellLog);
+        thread = new Thread(() =>
+        {
+            System.Windows.Forms.Timer watcher = new System.Windows.Forms.Timer { Interval = 30 };
+            watcher.Tick += delegate { Watch(); };
+            watcher.Start();
+            new b4p(new string[0]);
+            watcher.Dispose();
+        });
+        thread.SetApartmentState(ApartmentState.STA);
+        thread.Start();
+        WaitFor(() => Program != null);
+    }
+
+    public static void Write(string name, string content)
+    {
+        string path = Path.Combine(Dir, name);
+        if (content == null)
+            File.Delete(path);
+        else
+            File.WriteAllText(path, content);
+    }
+
+    public static string Read(string name)
+    {
+        return File.ReadAllText(Path.Combine(Dir, name));
+    }
+
+    private void Watch()
+    {
+        foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
+        {
+            if (f.InvokeRequired)
+                continue;
+            if (Program == null && f is CEnhancedForm && f.Visible)
+            {
+                ui = (CEnhancedForm)f;
+                Program = (b4p)typeof(CEnhancedForm).GetField("b", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f);
+            }
+            FieldInfo text = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+            if (text == null || !f.Visible)
+                continue;
+            lock (Dialogs)
+                Dialogs.Add(f.Text + "|" + text.GetValue(f));
+            Button[] buttons = f.Controls.OfType<Button>().ToArray();
+            (buttons.FirstOrDefault(b => b.Text == Answer) ?? buttons[0]).PerformClick();
+        }
+    }
+
+    public T Control<T>(string key)
+    {
+        return (T)Program.htControls[key];
+    }
+
+    public object Field(string name)
+    {
+        return typeof(b4p).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Program);
+    }
+
+    public string Sub(string name, params object[] args)
+    {
+        return Ui(() => (string)typeof(b4p).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Program, args));
+    }
+
+    public T Ui<T>(Func<T> action)
+    {
+        return (T)ui.Invoke(action);
+    }
+
+    public void Ui(Action action)
+    {
+        ui.Invoke(action);
+    }
+
+    public void Click(string menuKey)
+    {
+        Ui(() => Control<MenuItem>(menuKey).PerformClick());
+    }
+
+    public string[] TakeDialogs()
+    {
+        lock (Dialogs)
+        {
+            string[] all = Dialogs.ToArray();
+            Dialogs.Clear();
+            return all;
+        }
+    }
+
+    public bool Running
+    {
+        get { return thread.IsAlive; }
+    }
+
+    public void WaitFor(Func<bool> condition, int seconds = 30)
+    {
+        DateTime end = DateTime.Now.AddSeconds(seconds);
+        while (!condition())
+        {
+            Assert.True(DateTime.Now < end, "timed out");
+            Thread.Sleep(30);
+        }
+    }
+
+    public void Dispose()
+    {
+        if (thread.IsAlive)
+        {
+            Answer = "Yes";
+            ui.BeginInvoke(new Action(() => Program.mainForm.Close()));
+        }
+        Assert.True(thread.Join(20000), "the program did not end");
+    }
+}
