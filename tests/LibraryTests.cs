@@ -6,6 +6,11 @@ using Xunit;
 
 public class LibraryTests
 {
+    static LibraryTests()
+    {
+        ProgramDriver.EnsureUiThread();
+    }
+
     [Fact]
     public void ContextMenuClickReportsTheClickedItem()
     {

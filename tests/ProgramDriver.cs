@@ -21,12 +21,34 @@ public sealed class ProgramDriver : IDisposable
     public static readonly string ShellLog = Path.Combine(Dir, "shell.log");
     public readonly List<string> Dialogs = new List<string>();
     public string Answer = "OK";
+    /// <summary>Handles any other dialog the program shows; true when it was handled.</summary>
+    public Func<Form, bool> OnForm;
     public b4p Program;
-    private readonly Thread thread;
+    private readonly ManualResetEvent ended = new ManualResetEvent(false);
     private CEnhancedForm ui;
+
+    // Mono posts every WindowsFormsSynchronizationContext callback to the first thread that made a
+    // control, so all programs run, one after another, on one thread that makes the first control.
+    private static readonly System.Collections.Concurrent.BlockingCollection<Action> uiWork = new System.Collections.Concurrent.BlockingCollection<Action>();
+
+    public static void EnsureUiThread()
+    {
+    }
 
     static ProgramDriver()
     {
+        ManualResetEvent started = new ManualResetEvent(false);
+        Thread uiThread = new Thread(() =>
+        {
+            new Control();
+            started.Set();
+            foreach (Action work in uiWork.GetConsumingEnumerable())
+                work();
+        });
+        uiThread.IsBackground = true;
+        uiThread.SetApartmentState(ApartmentState.STA);
+        uiThread.Start();
+        started.WaitOne();
         // The shell that Other.Shell hands files to: records each file it is asked to open.
         string bin = Path.Combine(Dir, "fakeshell");
         Directory.CreateDirectory(bin);
@@ -43,16 +65,15 @@ public sealed class ProgramDriver : IDisposable
         Write("settings.xml", settings);
         Write("journal.xml", journal);
         File.Delete(ShellLog);
-        thread = new Thread(() =>
+        uiWork.Add(() =>
         {
             System.Windows.Forms.Timer watcher = new System.Windows.Forms.Timer { Interval = 30 };
             watcher.Tick += delegate { Watch(); };
             watcher.Start();
             new b4p(new string[0]);
             watcher.Dispose();
+            ended.Set();
         });
-        thread.SetApartmentState(ApartmentState.STA);
-        thread.Start();
         WaitFor(() => Program != null);
     }
 
@@ -82,6 +103,8 @@ public sealed class ProgramDriver : IDisposable
                 Program = (b4p)typeof(CEnhancedForm).GetField("b", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f);
             }
             FieldInfo text = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+            if (text == null && f.Visible && !(f is CEnhancedForm) && OnForm != null && OnForm(f))
+                OnForm = null;
             if (text == null || !f.Visible)
                 continue;
             lock (Dialogs)
@@ -133,26 +156,40 @@ public sealed class ProgramDriver : IDisposable
 
     public bool Running
     {
-        get { return thread.IsAlive; }
+        get { return !ended.WaitOne(0); }
     }
 
-    public void WaitFor(Func<bool> condition, int seconds = 30)
+    public void WaitFor(Func<bool> condition)
     {
-        DateTime end = DateTime.Now.AddSeconds(seconds);
-        while (!condition())
+        new Waiter { Dialogs = Dialogs }.WaitFor(condition);
+    }
+
+    public class Waiter
+    {
+        public List<string> Dialogs = new List<string>();
+
+        public void WaitFor(Func<bool> condition)
         {
-            Assert.True(DateTime.Now < end, "timed out");
-            Thread.Sleep(30);
+            DateTime end = DateTime.Now.AddSeconds(30);
+            while (!condition())
+            {
+                Assert.True(DateTime.Now < end, "timed out; dialogs: " + string.Join(" / ", Dialogs));
+                Thread.Sleep(30);
+            }
         }
     }
 
     public void Dispose()
     {
-        if (thread.IsAlive)
+        if (Running)
         {
             Answer = "Yes";
+            WaitFor(() => !Ui(() => Application.OpenForms.Cast<Form>().Any(f => f.Modal)));
             ui.BeginInvoke(new Action(() => Program.mainForm.Close()));
+            // Mono may miss the main form's close when it came inside a dialog's message loop.
+            if (!ended.WaitOne(5000))
+                ui.BeginInvoke(new Action(Application.ExitThread));
         }
-        Assert.True(thread.Join(20000), "the program did not end");
+        Assert.True(ended.WaitOne(20000), "the program did not end");
     }
 }

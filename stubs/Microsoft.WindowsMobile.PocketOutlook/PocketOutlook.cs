@@ -1,10 +1,12 @@
 // Stand-in for the device's Microsoft.WindowsMobile.PocketOutlook assembly (Pocket Outlook's
 // accounts, messages and contacts), which no registry serves. The session holds the device's
 // accounts in memory; a sent message waits in the account's Outbox until Synchronize moves it
-// to Sent, where it can be read back.
+// to Sent, where it can be read back. The device's contacts are read from contacts.txt beside
+// this assembly, "name;mobile number" a line.
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 
 namespace Microsoft.WindowsMobile.PocketOutlook
 {
@@ -15,6 +17,22 @@ namespace Microsoft.WindowsMobile.PocketOutlook
         public EmailAccountCollection EmailAccounts
         {
             get { return accounts; }
+        }
+
+        public List<Contact> Contacts
+        {
+            get
+            {
+                List<Contact> contacts = new List<Contact>();
+                string file = Path.Combine(Path.GetDirectoryName(new Uri(typeof(Contact).Assembly.CodeBase).LocalPath), "contacts.txt");
+                foreach (string line in File.ReadAllLines(file))
+                {
+                    string[] parts = line.Split(';');
+                    if (parts.Length == 2)
+                        contacts.Add(new Contact { FileAs = parts[0], MobileTelephoneNumber = parts[1] });
+                }
+                return contacts;
+            }
         }
 
         public void Dispose()
