@@ -47,6 +47,7 @@ public class LibraryTests
     public void EmailSenderSendsAMessageToTheNamedAccount()
     {
         Email.EmailSender sender = new Email.EmailSender();
+        Email.EmailSender other = new Email.EmailSender();
         Assert.Contains("SMS", sender.GetAccounts());
         Email.Message message = new Email.Message();
         message.AddTo("to@example.org");
@@ -63,6 +64,12 @@ public class LibraryTests
         Assert.Equal("Текст", sent.BodyText);
         Assert.Equal("a.txt", sent.Attachments[0].FileName);
         Assert.DoesNotContain(message.Value, Email.EmailSender.session.EmailAccounts["ActiveSync"].Sent);
+        // The session is shared: once one sender is disposed, the others still send.
+        sender.Dispose();
+        Assert.Contains("SMS", other.GetAccounts());
+        using (Form form = new Form())
+            other.Send(form, "SMS", message.Value);
+        Assert.Contains(message.Value, Email.EmailSender.session.EmailAccounts["SMS"].Sent);
     }
 
     [Fact]

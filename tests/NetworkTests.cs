@@ -17,7 +17,7 @@ public sealed class Gateway : IDisposable
     private readonly Process process;
     private readonly System.Text.StringBuilder output = new System.Text.StringBuilder();
 
-    public Gateway(int credits, string version = "1.1")
+    public Gateway(int credits, string version = "1.1", int delay = 0)
     {
         TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
         probe.Start();
@@ -25,7 +25,7 @@ public sealed class Gateway : IDisposable
         probe.Stop();
         Directory.CreateDirectory(Path.GetDirectoryName(UpdateFile));
         File.WriteAllBytes(UpdateFile, Enumerable.Range(0, 5000).Select(i => (byte)i).ToArray());
-        process = Process.Start(new ProcessStartInfo("mono", "Gateway.exe " + Port + " " + credits + " " + version + " \"" + UpdateFile + "\" \"Новое\\nбыстрее\"")
+        process = Process.Start(new ProcessStartInfo("mono", "Gateway.exe " + Port + " " + credits + " " + delay + " " + version + " \"" + UpdateFile + "\" \"Новое\\nбыстрее\"")
         {
             WorkingDirectory = ProgramDriver.Dir, UseShellExecute = false, RedirectStandardOutput = true
         });
@@ -119,7 +119,7 @@ public class NetworkTests
     [Fact]
     public void SendTakesTheCreditsJournalsTheSmsAndRefreshShowsItsStatus()
     {
-        using (Gateway gateway = new Gateway(3))
+        using (Gateway gateway = new Gateway(3, delay: 3))
         {
             string id = gateway.Register("petr@mail.ru", "pass2");
             using (ProgramDriver p = new ProgramDriver(gateway.Settings(id, "pass2"), "<?xml version=\"1.0\" encoding=\"utf-8\"?>\r\n"))
@@ -138,6 +138,11 @@ public class NetworkTests
                 p.Click("__main_mnjournal");
                 ListView list = ProgramTests.JournalList(p);
                 Assert.Equal(new[] { "processing", "processing" }, ProgramTests.RowIcons(p, list));
+                // The first SMS is still pending: it is asked for once, then the next one is.
+                p.Click("__journal_mnrefresh");
+                p.WaitFor(() => ProgramTests.RowIcons(p, list).SequenceEqual(new[] { "processing", "failed" }));
+                Assert.Single(System.Text.RegularExpressions.Regex.Matches(gateway.Output, "Status of 1001: 403"));
+                System.Threading.Thread.Sleep(3000);
                 p.Click("__journal_mnrefresh");
                 p.WaitFor(() => ProgramTests.RowIcons(p, list).SequenceEqual(new[] { "sent", "failed" }));
                 Assert.DoesNotContain("<status>403</status>", ProgramDriver.Read("journal.xml"));

@@ -2,9 +2,10 @@
 // info.php), which can't be had. It keeps accounts and messages in memory, "delivers" each SMS by
 // printing it, and serves one update file. The program reaches it through its own proxy setting.
 //
-// Usage: Gateway.exe PORT CREDITS [VERSION FILE [DESCRIPTION]]
+// Usage: Gateway.exe PORT CREDITS DELAY [VERSION FILE [DESCRIPTION]]
 //   PORT         listens on http://*:PORT/
 //   CREDITS      the balance a new account starts with
+//   DELAY        seconds an SMS to a phone stays pending (403) before it is delivered
 //   VERSION FILE the version offered to GetUpdate and the file served as its download
 //   DESCRIPTION  what is new in it ("\n" breaks lines)
 using System;
@@ -22,21 +23,24 @@ static class Gateway
         public string Password;
         public int Credits;
         public Dictionary<string, string> Status = new Dictionary<string, string>();
+        public Dictionary<string, DateTime> Due = new Dictionary<string, DateTime>();
     }
 
     static readonly Dictionary<string, Account> accounts = new Dictionary<string, Account>();
     static readonly Dictionary<string, string> idByEmail = new Dictionary<string, string>();
     static readonly Random random = new Random();
     static int startCredits;
+    static double delay;
     static string offeredVersion, updateFile, description;
     static int lastSmsId = 1000;
 
     static void Main(string[] args)
     {
         startCredits = int.Parse(args[1]);
-        offeredVersion = args.Length > 2 ? args[2] : null;
-        updateFile = args.Length > 3 ? Path.GetFullPath(args[3]) : null;
-        description = args.Length > 4 ? args[4] : "Версия " + offeredVersion;
+        delay = double.Parse(args[2], System.Globalization.CultureInfo.InvariantCulture);
+        offeredVersion = args.Length > 3 ? args[3] : null;
+        updateFile = args.Length > 4 ? Path.GetFullPath(args[4]) : null;
+        description = args.Length > 5 ? args[5] : "Версия " + offeredVersion;
         HttpListener listener = new HttpListener();
         listener.Prefixes.Add("http://*:" + args[0] + "/");
         listener.Start();
@@ -104,7 +108,9 @@ static class Gateway
             string smsId = Value(request, "SmsID");
             if (!account.Status.ContainsKey(smsId))
                 return Error("103");
-            return Reply("GetStatus", "SmsID", smsId, "Status", account.Status[smsId], "Credits", account.Credits.ToString());
+            string status = DateTime.Now < account.Due[smsId] ? "403" : account.Status[smsId];
+            Console.WriteLine("Status of " + smsId + ": " + status);
+            return Reply("GetStatus", "SmsID", smsId, "Status", status, "Credits", account.Credits.ToString());
         }
         return Error("101");
     }
@@ -137,6 +143,7 @@ static class Gateway
         // A phone number here is 10 to 15 digits; anything else can't be delivered.
         bool phone = Regex.IsMatch(to, "^[0-9]{10,15}$");
         account.Status[smsId] = phone ? "402" : "404";
+        account.Due[smsId] = DateTime.Now.AddSeconds(phone ? delay : 0);
         Console.WriteLine("SMS " + smsId + " from " + from + " to " + to + " (" + parts + " part(s)" + (phone ? "" : ", not delivered") + "): " + text);
         return Reply("Send", "Credits", account.Credits.ToString(), "SmsID", smsId);
     }

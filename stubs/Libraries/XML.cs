@@ -86,7 +86,9 @@ namespace XML
 
         public void Close()
         {
-            r.Close();
+            // Open may have failed before there was a reader.
+            if (r != null)
+                r.Close();
         }
     }
 }

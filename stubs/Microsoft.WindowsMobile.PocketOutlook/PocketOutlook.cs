@@ -16,7 +16,12 @@ namespace Microsoft.WindowsMobile.PocketOutlook
 
         public EmailAccountCollection EmailAccounts
         {
-            get { return accounts; }
+            get
+            {
+                if (accounts == null)
+                    throw new ObjectDisposedException("OutlookSession");
+                return accounts;
+            }
         }
 
         public List<Contact> Contacts
@@ -37,6 +42,7 @@ namespace Microsoft.WindowsMobile.PocketOutlook
 
         public void Dispose()
         {
+            accounts = null;
         }
     }
 

@@ -42,6 +42,7 @@ namespace CryptoEx
 
         public void Dispose()
         {
+            MD5er.Clear();
             MD5er = null;
         }
     }

@@ -31,6 +31,7 @@ namespace CryptoEx
 			byte[] cyph = new byte[8];
 			ICryptoTransform t = RC2er.CreateEncryptor();
 			t.TransformBlock(plain, start, 8, cyph, 0);
+			t.Dispose();
 			return cyph;
 		}
         /// <summary>
@@ -62,6 +63,7 @@ namespace CryptoEx
 			ICryptoTransform t = RC2er.CreateDecryptor();
 			t.TransformBlock(code, start, 8, plain,0);
 			t.TransformBlock(code, start, 8, plain,0);
+			t.Dispose();
 			return plain;
 		}
         /// <summary>
@@ -215,6 +217,7 @@ namespace CryptoEx
 
         public void Dispose()
         {
+            RC2er.Clear();
             RC2er = null;
         }
 	}

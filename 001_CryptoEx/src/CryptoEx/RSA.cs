@@ -140,6 +140,7 @@ namespace CryptoEx
 
         public void Dispose()
         {
+            RSAer.Clear();
             RSAer = null;
         }
     }

@@ -31,6 +31,7 @@ namespace CryptoEx
 			byte[] cyph = new byte[16];
 			ICryptoTransform t = RJer.CreateEncryptor();
 			t.TransformBlock(plain, start, 16, cyph, 0);
+			t.Dispose();
 			return cyph;
 		}
         /// <summary>
@@ -62,6 +63,7 @@ namespace CryptoEx
 			ICryptoTransform t = RJer.CreateDecryptor();
 			t.TransformBlock(code, start, 16, plain,0);
 			t.TransformBlock(code, start, 16, plain,0);
+			t.Dispose();
 			return plain;
 		}
 
@@ -216,6 +218,7 @@ namespace CryptoEx
 
         public void Dispose()
         {
+            RJer.Clear();
             RJer = null;
         }
 	}

@@ -38,6 +38,7 @@ namespace CryptoEx
 
         public void Dispose()
         {
+            SHA1er.Clear();
             SHA1er = null;
         }
 	}

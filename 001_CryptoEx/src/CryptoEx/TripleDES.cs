@@ -31,6 +31,7 @@ namespace CryptoEx
 			byte[] cyph = new byte[8];
 			ICryptoTransform t = DESer.CreateEncryptor();
 			t.TransformBlock(plain, start, 8, cyph, 0);
+			t.Dispose();
 			return cyph;
 		}
         /// <summary>
@@ -62,6 +63,7 @@ namespace CryptoEx
 			ICryptoTransform t = DESer.CreateDecryptor();
 			t.TransformBlock(code, start, 8, plain,0);
 			t.TransformBlock(code, start, 8, plain,0);
+			t.Dispose();
 			return plain;
 		}
         /// <summary>
@@ -231,6 +233,7 @@ namespace CryptoEx
 
         public void Dispose()
         {
+            DESer.Clear();
             DESer = null;
         }
 	}

@@ -257,7 +257,8 @@ namespace Dbasic {
       string var__journal_i = "";
       string var__journal_smsid = "";
       try {
-        var__journal_i = "0";
+        var__journal_i = this.var__journal_from;
+        this.var__journal_from = "0";
         for (double endj = this.__journal_xmllist.Count-1, i = Double.Parse(var__journal_i, cul); i <= endj; i = i+1) {
           if (this.__xml_getxmltag(this.__journal_xmllist[(int)(Double.Parse(var__journal_i, cul))].ToString(),"status")=="403") {
             var__journal_smsid = this.__xml_getxmltag(this.__journal_xmllist[(int)(Double.Parse(var__journal_i, cul))].ToString(),"smsid");
@@ -268,6 +269,7 @@ namespace Dbasic {
             var__core_string = this.__xml_addelement(var__core_string,"Password",this.var__core_password);
             var__core_string = this.__xml_addelement(var__core_string,"SmsID",var__journal_smsid);
             this.var__core_postdata = this.__xml_createxml(var__core_string,"GetStatus");
+            this.var__journal_next = (i+1).ToString(cul);
             this.__core_post();
             return "";
           }
@@ -295,6 +297,8 @@ namespace Dbasic {
         this.__journal_xmlparse();
         this.__journal_createscreen();
         this.__journal_formjournal.Refresh();
+        // Goes on after the SMS just asked for, so one that is still pending is not asked again.
+        this.var__journal_from = this.var__journal_next;
         this.__journal_mnrefresh_click();
         return "";
       }

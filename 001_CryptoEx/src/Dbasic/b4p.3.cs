@@ -109,6 +109,12 @@ namespace Dbasic
 			}
 			catch (System.Exception ex)
 			{
+				if (htStreams.Contains((object)"_xml_c"))
+				{
+					IStream failed = (IStream)htStreams[(object)"_xml_c"];
+					htStreams.Remove((object)"_xml_c");
+					failed.Close();
+				}
 				ShowError(ex, "__xml_setxmlstatus");
 				result = "";
 			}
@@ -162,6 +168,12 @@ namespace Dbasic
 			}
 			catch (System.Exception ex)
 			{
+				if (htStreams.Contains((object)"_journal_c"))
+				{
+					IStream failed = (IStream)htStreams[(object)"_journal_c"];
+					htStreams.Remove((object)"_journal_c");
+					failed.Close();
+				}
 				ShowError(ex, "__journal_xmlparse");
 				result = "";
 			}

@@ -58,6 +58,13 @@ namespace Dbasic
 			}
 			catch (Exception e)
 			{
+				// A failed write must not leave the writer open and "_xml_c" taken.
+				if (htStreams.Contains("_xml_c"))
+				{
+					IStream failed = (IStream)htStreams["_xml_c"];
+					htStreams.Remove("_xml_c");
+					failed.Close();
+				}
 				ShowError(e, "__xml_addxmlrecord");
 				return "";
 			}
@@ -115,6 +122,8 @@ namespace Dbasic
 					if (err__settings_readsettings == 1)
 					{
 						err__settings_readsettings = 0;
+						__xml_rdr.Close();
+						System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
 						var__settings_s = "Ошибка при чтении файла настроек.";
 						var__settings_s = var__settings_s + "Настройки будут сброшены к значениям по умолчанию.";
 						MessageBox.Show(var__settings_s, "", MessageBoxButtons.OK, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1);

@@ -183,6 +183,8 @@ public partial class b4p
     private string var__core_credits = "";
 
     private object var__journal_cells;
+    private string var__journal_from = "0";
+    private string var__journal_next = "0";
 
     private object var__core_buffer;
 

@@ -25,6 +25,10 @@ namespace Email
 
         public string[] GetAccounts()
         {
+            if (session == null)
+            {
+                session = new OutlookSession();
+            }
             string[] arr = new string[EmailSender.session.EmailAccounts.Count];
             int i = 0;
             foreach (EmailAccount s in session.EmailAccounts)
@@ -37,6 +41,10 @@ namespace Email
 
         public void Send(Control Form, string Account, object Message)
         {
+            if (session == null)
+            {
+                session = new OutlookSession();
+            }
             session.EmailAccounts[Account].Send((EmailMessage)Message);
             MessagingApplication.Synchronize(Account);
             ((System.Windows.Forms.Form)Form).Activate();
@@ -47,6 +55,7 @@ namespace Email
             if (session != null)
             {
                 session.Dispose();
+                session = null;
             }
         }
     }

@@ -88,6 +88,7 @@ namespace FormLib
         {
             this.clickHandler = null;
 
+            cm.Dispose();
             cm = null;
         }
 
