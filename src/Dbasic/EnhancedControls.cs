@@ -39,7 +39,7 @@ namespace Dbasic.EnhancedControls
     public class CEnhancedObject
     {
         private b4p b;
-        public Hashtable htShemotAzamim = new Hashtable();
+        public Hashtable htObjectNames = new Hashtable();
 
         public CEnhancedObject(b4p b4p)
         {
@@ -50,10 +50,10 @@ namespace Dbasic.EnhancedControls
         /// The handler of every library event: the sender is {library object, event name}, and
         /// the sub run is that object's name + "_" + the event name, lower-cased.
         /// </summary>
-        public void MetapelEruim(object sender, EventArgs e)
+        public void HandleLibraryEvent(object sender, EventArgs e)
         {
             object[] eventObject = (object[])sender;
-            string name = (string)htShemotAzamim[eventObject[0]];
+            string name = (string)htObjectNames[eventObject[0]];
             if (name != null)
                 Wiring.Run(b, name + "_" + ((string)eventObject[1]).ToLower());
         }

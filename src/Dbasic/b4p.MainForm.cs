@@ -11,18 +11,18 @@ namespace Dbasic {
       try {
         this.__main_formsend.show();
         htControls.Remove("__main_flb") ;
-        this.__main_flb = new FormLib.FormLib((System.Windows.Forms.Form)CEnhancedObject.GetControlStringOrRef("main","FormSend"),this) ; htControls.Add("__main_flb",this.__main_flb) ; if (!CEnhancedObject.htShemotAzamim.Contains(this.__main_flb)) CEnhancedObject.htShemotAzamim.Add(this.__main_flb,"__main_flb") ; 
-        this.__main_flb.Resize += new EventHandler(CEnhancedObject.MetapelEruim) ;
+        this.__main_flb = new FormLib.FormLib((System.Windows.Forms.Form)CEnhancedObject.GetControlStringOrRef("main","FormSend"),this) ; htControls.Add("__main_flb",this.__main_flb) ; if (!CEnhancedObject.htObjectNames.Contains(this.__main_flb)) CEnhancedObject.htObjectNames.Add(this.__main_flb,"__main_flb") ; 
+        this.__main_flb.Resize += new EventHandler(CEnhancedObject.HandleLibraryEvent) ;
         htControls.Remove("__main_regexmessage") ;
-        this.__main_regexmessage = new Regex.Regex("[а-я]",Boolean.Parse("true".ToLower(cul)),Boolean.Parse("false".ToLower(cul))) ; htControls.Add("__main_regexmessage",this.__main_regexmessage) ; if (!CEnhancedObject.htShemotAzamim.Contains(this.__main_regexmessage)) CEnhancedObject.htShemotAzamim.Add(this.__main_regexmessage,"__main_regexmessage") ; 
+        this.__main_regexmessage = new Regex.Regex("[а-я]",Boolean.Parse("true".ToLower(cul)),Boolean.Parse("false".ToLower(cul))) ; htControls.Add("__main_regexmessage",this.__main_regexmessage) ; if (!CEnhancedObject.htObjectNames.Contains(this.__main_regexmessage)) CEnhancedObject.htObjectNames.Add(this.__main_regexmessage,"__main_regexmessage") ; 
         htControls.Remove("__main_regexfromphone") ;
-        this.__main_regexfromphone = new Regex.Regex("[^(a-z\\d\\.)]",Boolean.Parse("true".ToLower(cul)),Boolean.Parse("false".ToLower(cul))) ; htControls.Add("__main_regexfromphone",this.__main_regexfromphone) ; if (!CEnhancedObject.htShemotAzamim.Contains(this.__main_regexfromphone)) CEnhancedObject.htShemotAzamim.Add(this.__main_regexfromphone,"__main_regexfromphone") ; 
+        this.__main_regexfromphone = new Regex.Regex("[^(a-z\\d\\.)]",Boolean.Parse("true".ToLower(cul)),Boolean.Parse("false".ToLower(cul))) ; htControls.Add("__main_regexfromphone",this.__main_regexfromphone) ; if (!CEnhancedObject.htObjectNames.Contains(this.__main_regexfromphone)) CEnhancedObject.htObjectNames.Add(this.__main_regexfromphone,"__main_regexfromphone") ; 
         htControls.Remove("__main_regexpreparephonenumber") ;
-        this.__main_regexpreparephonenumber = new Regex.Regex("[^0-9]") ; htControls.Add("__main_regexpreparephonenumber",this.__main_regexpreparephonenumber) ; if (!CEnhancedObject.htShemotAzamim.Contains(this.__main_regexpreparephonenumber)) CEnhancedObject.htShemotAzamim.Add(this.__main_regexpreparephonenumber,"__main_regexpreparephonenumber") ; 
+        this.__main_regexpreparephonenumber = new Regex.Regex("[^0-9]") ; htControls.Add("__main_regexpreparephonenumber",this.__main_regexpreparephonenumber) ; if (!CEnhancedObject.htObjectNames.Contains(this.__main_regexpreparephonenumber)) CEnhancedObject.htObjectNames.Add(this.__main_regexpreparephonenumber,"__main_regexpreparephonenumber") ; 
         this.__settings_readsettings();
         this.__main_lblcreditscounter.Text = this.var__core_credits;
         htControls.Remove("__main_obj") ;
-        this.__main_obj = new Door.Object(Boolean.Parse("false".ToLower(cul))) ; htControls.Add("__main_obj",this.__main_obj) ; if (!CEnhancedObject.htShemotAzamim.Contains(this.__main_obj)) CEnhancedObject.htShemotAzamim.Add(this.__main_obj,"__main_obj") ; 
+        this.__main_obj = new Door.Object(Boolean.Parse("false".ToLower(cul))) ; htControls.Add("__main_obj",this.__main_obj) ; if (!CEnhancedObject.htObjectNames.Contains(this.__main_obj)) CEnhancedObject.htObjectNames.Add(this.__main_obj,"__main_obj") ; 
         this.__main_obj.FromControl((Control)CEnhancedObject.GetControlStringOrRef("main","txtToPhone"));
         this.__main_obj.SetProperty("MaxLength","15");
         this.__main_obj.FromControl((Control)CEnhancedObject.GetControlStringOrRef("main","txtFromPhone"));
@@ -30,8 +30,8 @@ namespace Dbasic {
         this.__main_obj.FromControl((Control)CEnhancedObject.GetControlStringOrRef("main","txtMessage"));
         this.__main_obj.SetProperty("MaxLength","1438");
         htControls.Remove("__main_letterscounter") ;
-        this.__main_letterscounter = new Door.Event(this.__main_obj.Value,"TextChanged") ; htControls.Add("__main_letterscounter",this.__main_letterscounter) ; if (!CEnhancedObject.htShemotAzamim.Contains(this.__main_letterscounter)) CEnhancedObject.htShemotAzamim.Add(this.__main_letterscounter,"__main_letterscounter") ; 
-        this.__main_letterscounter.NewEvent += new EventHandler(CEnhancedObject.MetapelEruim);
+        this.__main_letterscounter = new Door.Event(this.__main_obj.Value,"TextChanged") ; htControls.Add("__main_letterscounter",this.__main_letterscounter) ; if (!CEnhancedObject.htObjectNames.Contains(this.__main_letterscounter)) CEnhancedObject.htObjectNames.Add(this.__main_letterscounter,"__main_letterscounter") ; 
+        this.__main_letterscounter.NewEvent += new EventHandler(CEnhancedObject.HandleLibraryEvent);
         if ((System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height-52)>400) {
           this.__screen_changetovga();
         }
@@ -49,13 +49,13 @@ namespace Dbasic {
       string var__update_newversion = "";
       try {
         htControls.Remove("__update_mainmenu") ;
-        this.__update_mainmenu = new MainMenu.MainMenu(2) ; htControls.Add("__update_mainmenu",this.__update_mainmenu) ; if (!CEnhancedObject.htShemotAzamim.Contains(this.__update_mainmenu)) CEnhancedObject.htShemotAzamim.Add(this.__update_mainmenu,"__update_mainmenu") ; 
+        this.__update_mainmenu = new MainMenu.MainMenu(2) ; htControls.Add("__update_mainmenu",this.__update_mainmenu) ; if (!CEnhancedObject.htObjectNames.Contains(this.__update_mainmenu)) CEnhancedObject.htObjectNames.Add(this.__update_mainmenu,"__update_mainmenu") ; 
         htControls.Remove("__update_menuitemleft") ;
-        this.__update_menuitemleft = new MainMenu.MenuItem() ; htControls.Add("__update_menuitemleft",this.__update_menuitemleft) ; if (!CEnhancedObject.htShemotAzamim.Contains(this.__update_menuitemleft)) CEnhancedObject.htShemotAzamim.Add(this.__update_menuitemleft,"__update_menuitemleft") ; 
-        this.__update_menuitemleft.Click += new EventHandler(CEnhancedObject.MetapelEruim);
+        this.__update_menuitemleft = new MainMenu.MenuItem() ; htControls.Add("__update_menuitemleft",this.__update_menuitemleft) ; if (!CEnhancedObject.htObjectNames.Contains(this.__update_menuitemleft)) CEnhancedObject.htObjectNames.Add(this.__update_menuitemleft,"__update_menuitemleft") ; 
+        this.__update_menuitemleft.Click += new EventHandler(CEnhancedObject.HandleLibraryEvent);
         htControls.Remove("__update_menuitemright") ;
-        this.__update_menuitemright = new MainMenu.MenuItem() ; htControls.Add("__update_menuitemright",this.__update_menuitemright) ; if (!CEnhancedObject.htShemotAzamim.Contains(this.__update_menuitemright)) CEnhancedObject.htShemotAzamim.Add(this.__update_menuitemright,"__update_menuitemright") ; 
-        this.__update_menuitemright.Click += new EventHandler(CEnhancedObject.MetapelEruim);
+        this.__update_menuitemright = new MainMenu.MenuItem() ; htControls.Add("__update_menuitemright",this.__update_menuitemright) ; if (!CEnhancedObject.htObjectNames.Contains(this.__update_menuitemright)) CEnhancedObject.htObjectNames.Add(this.__update_menuitemright,"__update_menuitemright") ; 
+        this.__update_menuitemright.Click += new EventHandler(CEnhancedObject.HandleLibraryEvent);
         var__update_whatsnew = this.__xml_getxmltag(this.var__core_result,"Description");
         var__update_whatsnew = var__update_whatsnew.Replace("&lt;","<");
         var__update_whatsnew = var__update_whatsnew.Replace("&gt;",">");
@@ -145,11 +145,11 @@ namespace Dbasic {
         this.__settings_formsettings.show();
         if (LCompareEqual(this.var__main_vga,"1")) {
           htControls.Remove("__settings_tbc") ;
-          this.__settings_tbc = new TabControl.TabControl(CEnhancedObject.GetControlStringOrRef("settings","FormSettings"),0,0,(int)System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width,(int)(System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height-52)) ; htControls.Add("__settings_tbc",this.__settings_tbc) ; if (!CEnhancedObject.htShemotAzamim.Contains(this.__settings_tbc)) CEnhancedObject.htShemotAzamim.Add(this.__settings_tbc,"__settings_tbc") ; 
+          this.__settings_tbc = new TabControl.TabControl(CEnhancedObject.GetControlStringOrRef("settings","FormSettings"),0,0,(int)System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width,(int)(System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height-52)) ; htControls.Add("__settings_tbc",this.__settings_tbc) ; if (!CEnhancedObject.htObjectNames.Contains(this.__settings_tbc)) CEnhancedObject.htObjectNames.Add(this.__settings_tbc,"__settings_tbc") ; 
         }
         else {
           htControls.Remove("__settings_tbc") ;
-          this.__settings_tbc = new TabControl.TabControl(CEnhancedObject.GetControlStringOrRef("settings","FormSettings"),0,-50,(int)System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width,(int)(System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height-52)) ; htControls.Add("__settings_tbc",this.__settings_tbc) ; if (!CEnhancedObject.htShemotAzamim.Contains(this.__settings_tbc)) CEnhancedObject.htShemotAzamim.Add(this.__settings_tbc,"__settings_tbc") ; 
+          this.__settings_tbc = new TabControl.TabControl(CEnhancedObject.GetControlStringOrRef("settings","FormSettings"),0,-50,(int)System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width,(int)(System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height-52)) ; htControls.Add("__settings_tbc",this.__settings_tbc) ; if (!CEnhancedObject.htObjectNames.Contains(this.__settings_tbc)) CEnhancedObject.htObjectNames.Add(this.__settings_tbc,"__settings_tbc") ; 
         }
         this.__settings_tbc.BringToFront();
         this.__settings_tbc.AddTabPage("Авторизация");
@@ -176,7 +176,7 @@ namespace Dbasic {
       try {
         Cursor.Current = (Boolean.Parse("true".ToLower(cul))?Cursors.WaitCursor:Cursors.Default);
         htControls.Remove("__xml_wtr") ;
-        this.__xml_wtr = new XML.XMLWriter() ; htControls.Add("__xml_wtr",this.__xml_wtr) ; if (!CEnhancedObject.htShemotAzamim.Contains(this.__xml_wtr)) CEnhancedObject.htShemotAzamim.Add(this.__xml_wtr,"__xml_wtr") ; 
+        this.__xml_wtr = new XML.XMLWriter() ; htControls.Add("__xml_wtr",this.__xml_wtr) ; if (!CEnhancedObject.htObjectNames.Contains(this.__xml_wtr)) CEnhancedObject.htObjectNames.Add(this.__xml_wtr,"__xml_wtr") ; 
         this.__xml_wtr.Open(this.b4pdir+"\\settings.xml");
         this.__xml_wtr.WriteStartElement("settings");
         this.__xml_wtr.WriteAttributeString("version",this.var__main_versionnum);
@@ -372,8 +372,8 @@ namespace Dbasic {
     private string __core_request_response() {
       try {
         htControls.Remove("__core_response") ;
-        this.__core_response = new HTTP.WebResponse() ; htControls.Add("__core_response",this.__core_response) ; if (!CEnhancedObject.htShemotAzamim.Contains(this.__core_response)) CEnhancedObject.htShemotAzamim.Add(this.__core_response,"__core_response") ; 
-        this.__core_response.Stream += new EventHandler(CEnhancedObject.MetapelEruim) ;
+        this.__core_response = new HTTP.WebResponse() ; htControls.Add("__core_response",this.__core_response) ; if (!CEnhancedObject.htObjectNames.Contains(this.__core_response)) CEnhancedObject.htObjectNames.Add(this.__core_response,"__core_response") ; 
+        this.__core_response.Stream += new EventHandler(CEnhancedObject.HandleLibraryEvent) ;
         if (this.__core_request.ResponseCode.ToString(cul)=="200") {
           this.__core_response.Value = this.__core_request.AsyncResponse;
           this.__core_response.GetAsyncString();
@@ -393,9 +393,9 @@ namespace Dbasic {
     private string __xml_getxmlname(string var__xml_strxml) {
       try {
         htControls.Remove("__xml_xmlmatch") ;
-        this.__xml_xmlmatch = new Regex.Match() ; htControls.Add("__xml_xmlmatch",this.__xml_xmlmatch) ; if (!CEnhancedObject.htShemotAzamim.Contains(this.__xml_xmlmatch)) CEnhancedObject.htShemotAzamim.Add(this.__xml_xmlmatch,"__xml_xmlmatch") ; 
+        this.__xml_xmlmatch = new Regex.Match() ; htControls.Add("__xml_xmlmatch",this.__xml_xmlmatch) ; if (!CEnhancedObject.htObjectNames.Contains(this.__xml_xmlmatch)) CEnhancedObject.htObjectNames.Add(this.__xml_xmlmatch,"__xml_xmlmatch") ; 
         htControls.Remove("__xml_xmlregex") ;
-        this.__xml_xmlregex = new Regex.Regex("\\?>\\s<(.*?)>",Boolean.Parse("true".ToLower(cul)),Boolean.Parse("false".ToLower(cul))) ; htControls.Add("__xml_xmlregex",this.__xml_xmlregex) ; if (!CEnhancedObject.htShemotAzamim.Contains(this.__xml_xmlregex)) CEnhancedObject.htShemotAzamim.Add(this.__xml_xmlregex,"__xml_xmlregex") ; 
+        this.__xml_xmlregex = new Regex.Regex("\\?>\\s<(.*?)>",Boolean.Parse("true".ToLower(cul)),Boolean.Parse("false".ToLower(cul))) ; htControls.Add("__xml_xmlregex",this.__xml_xmlregex) ; if (!CEnhancedObject.htObjectNames.Contains(this.__xml_xmlregex)) CEnhancedObject.htObjectNames.Add(this.__xml_xmlregex,"__xml_xmlregex") ; 
         this.__xml_xmlmatch.Value = this.__xml_xmlregex.Match(var__xml_strxml);
         return this.__xml_xmlmatch.GetGroup(1);
       }

@@ -187,9 +187,9 @@ namespace Dbasic
 				htControls.Remove((object)"__xml_wtr");
 				__xml_wtr = new XML.XMLWriter();
 				htControls.Add((object)"__xml_wtr", (object)__xml_wtr);
-				if (!CEnhancedObject.htShemotAzamim.Contains((object)__xml_wtr))
+				if (!CEnhancedObject.htObjectNames.Contains((object)__xml_wtr))
 				{
-					CEnhancedObject.htShemotAzamim.Add((object)__xml_wtr, (object)"__xml_wtr");
+					CEnhancedObject.htObjectNames.Add((object)__xml_wtr, (object)"__xml_wtr");
 				}
 				__xml_wtr.Open(b4pdir + "\\settings.xml");
 				__xml_wtr.WriteStartElement("settings");
@@ -329,9 +329,9 @@ namespace Dbasic
 					htControls.Remove((object)"__update_bar");
 					__update_bar = new ProgressBar.ProgressBar(CEnhancedObject.GetControlStringOrRef("update", "FormUpdate"), 5, 246, 230, 20);
 					htControls.Add((object)"__update_bar", (object)__update_bar);
-					if (!CEnhancedObject.htShemotAzamim.Contains((object)__update_bar))
+					if (!CEnhancedObject.htObjectNames.Contains((object)__update_bar))
 					{
-						CEnhancedObject.htShemotAzamim.Add((object)__update_bar, (object)"__update_bar");
+						CEnhancedObject.htObjectNames.Add((object)__update_bar, (object)"__update_bar");
 					}
 				}
 				else
@@ -339,9 +339,9 @@ namespace Dbasic
 					htControls.Remove((object)"__update_bar");
 					__update_bar = new ProgressBar.ProgressBar(CEnhancedObject.GetControlStringOrRef("update", "FormUpdate"), 10, 492, 460, 40);
 					htControls.Add((object)"__update_bar", (object)__update_bar);
-					if (!CEnhancedObject.htShemotAzamim.Contains((object)__update_bar))
+					if (!CEnhancedObject.htObjectNames.Contains((object)__update_bar))
 					{
-						CEnhancedObject.htShemotAzamim.Add((object)__update_bar, (object)"__update_bar");
+						CEnhancedObject.htObjectNames.Add((object)__update_bar, (object)"__update_bar");
 					}
 				}
 				__update_bar.Minimum = 0;
@@ -715,19 +715,19 @@ namespace Dbasic
 					htControls.Remove((object)"__update_updaterequest");
 					__update_updaterequest = new HTTP.WebRequest(var__update_downloadurl);
 					htControls.Add((object)"__update_updaterequest", (object)__update_updaterequest);
-					if (!CEnhancedObject.htShemotAzamim.Contains((object)__update_updaterequest))
+					if (!CEnhancedObject.htObjectNames.Contains((object)__update_updaterequest))
 					{
-						CEnhancedObject.htShemotAzamim.Add((object)__update_updaterequest, (object)"__update_updaterequest");
+						CEnhancedObject.htObjectNames.Add((object)__update_updaterequest, (object)"__update_updaterequest");
 					}
-					__update_updaterequest.Response += new System.EventHandler(CEnhancedObject.MetapelEruim);
+					__update_updaterequest.Response += new System.EventHandler(CEnhancedObject.HandleLibraryEvent);
 					htControls.Remove((object)"__update_updateresponse");
 					__update_updateresponse = new HTTP.WebResponse();
 					htControls.Add((object)"__update_updateresponse", (object)__update_updateresponse);
-					if (!CEnhancedObject.htShemotAzamim.Contains((object)__update_updateresponse))
+					if (!CEnhancedObject.htObjectNames.Contains((object)__update_updateresponse))
 					{
-						CEnhancedObject.htShemotAzamim.Add((object)__update_updateresponse, (object)"__update_updateresponse");
+						CEnhancedObject.htObjectNames.Add((object)__update_updateresponse, (object)"__update_updateresponse");
 					}
-					__update_updateresponse.Stream += new System.EventHandler(CEnhancedObject.MetapelEruim);
+					__update_updateresponse.Stream += new System.EventHandler(CEnhancedObject.HandleLibraryEvent);
 					__update_updaterequest.GetAsyncResponse();
 				}
 				else

@@ -138,9 +138,9 @@ namespace Dbasic
 				htControls.Remove("__xml_rdr");
 				__xml_rdr = new XML.XMLReader();
 				htControls.Add("__xml_rdr", __xml_rdr);
-				if (!CEnhancedObject.htShemotAzamim.Contains(__xml_rdr))
+				if (!CEnhancedObject.htObjectNames.Contains(__xml_rdr))
 				{
-					CEnhancedObject.htShemotAzamim.Add(__xml_rdr, "__xml_rdr");
+					CEnhancedObject.htObjectNames.Add(__xml_rdr, "__xml_rdr");
 				}
 				__xml_rdr.Open(b4pdir + "\\settings.xml");
 				__xml_rdr.Read();
@@ -345,9 +345,9 @@ namespace Dbasic
 				htControls.Remove("__main_b64");
 				__main_b64 = new CryptoEx.Base64();
 				htControls.Add("__main_b64", __main_b64);
-				if (!CEnhancedObject.htShemotAzamim.Contains(__main_b64))
+				if (!CEnhancedObject.htObjectNames.Contains(__main_b64))
 				{
-					CEnhancedObject.htShemotAzamim.Add(__main_b64, "__main_b64");
+					CEnhancedObject.htObjectNames.Add(__main_b64, "__main_b64");
 				}
 				var__core_posturl = var__main_server_send;
 				if (Convert.ToBoolean("" +( (__main_validate() == ""))) == false)
@@ -418,9 +418,9 @@ namespace Dbasic
 				htControls.Remove("__xml_xmlmatch");
 				__xml_xmlmatch = new Regex.Match();
 				htControls.Add("__xml_xmlmatch", __xml_xmlmatch);
-				if (!CEnhancedObject.htShemotAzamim.Contains(__xml_xmlmatch))
+				if (!CEnhancedObject.htObjectNames.Contains(__xml_xmlmatch))
 				{
-					CEnhancedObject.htShemotAzamim.Add(__xml_xmlmatch, "__xml_xmlmatch");
+					CEnhancedObject.htObjectNames.Add(__xml_xmlmatch, "__xml_xmlmatch");
 				}
 				htControls.Remove("__xml_xmlregex");
 				// The tag name is inserted into the pattern unescaped. The \b stops "ID" from
@@ -428,9 +428,9 @@ namespace Dbasic
 				// occurrence is returned.
 				__xml_xmlregex = new Regex.Regex("<" + var__xml_strtag + "\\b[^>]*>(.*?)</" + var__xml_strtag + ">", Convert.ToBoolean("true".ToLower(cul)), Convert.ToBoolean("false".ToLower(cul)));
 				htControls.Add("__xml_xmlregex", __xml_xmlregex);
-				if (!CEnhancedObject.htShemotAzamim.Contains(__xml_xmlregex))
+				if (!CEnhancedObject.htObjectNames.Contains(__xml_xmlregex))
 				{
-					CEnhancedObject.htShemotAzamim.Add(__xml_xmlregex, "__xml_xmlregex");
+					CEnhancedObject.htObjectNames.Add(__xml_xmlregex, "__xml_xmlregex");
 				}
 				__xml_xmlmatch.Value = __xml_xmlregex.Match(var__xml_strxml);
 				// Group 1 holds the text between the opening and the closing tag.
@@ -456,9 +456,9 @@ namespace Dbasic
 				htControls.Remove("__choosecontact_cont");
 				__choosecontact_cont = new Door.Object(Convert.ToBoolean("false".ToLower(cul)));
 				htControls.Add("__choosecontact_cont", __choosecontact_cont);
-				if (!CEnhancedObject.htShemotAzamim.Contains(__choosecontact_cont))
+				if (!CEnhancedObject.htObjectNames.Contains(__choosecontact_cont))
 				{
-					CEnhancedObject.htShemotAzamim.Add(__choosecontact_cont, "__choosecontact_cont");
+					CEnhancedObject.htObjectNames.Add(__choosecontact_cont, "__choosecontact_cont");
 				}
 				// The dialog type is created by name at run time through Door.Object.
 				__choosecontact_cont.CreateNew("Microsoft.WindowsMobile.Forms.ChooseContactDialog, Microsoft.WindowsMobile.Forms, Version=1.0.0.0, Culture=neutral, PublicKeyToken=31BF3856AD364E35");
@@ -467,9 +467,9 @@ namespace Dbasic
 				htControls.Remove("__choosecontact_selectedcontact");
 				__choosecontact_selectedcontact = new Email.Contact();
 				htControls.Add("__choosecontact_selectedcontact", __choosecontact_selectedcontact);
-				if (!CEnhancedObject.htShemotAzamim.Contains(__choosecontact_selectedcontact))
+				if (!CEnhancedObject.htObjectNames.Contains(__choosecontact_selectedcontact))
 				{
-					CEnhancedObject.htShemotAzamim.Add(__choosecontact_selectedcontact, "__choosecontact_selectedcontact");
+					CEnhancedObject.htObjectNames.Add(__choosecontact_selectedcontact, "__choosecontact_selectedcontact");
 				}
 				return "";
 			}
@@ -529,16 +529,16 @@ namespace Dbasic
 				// The list fills the screen width, with the height reduced by 52 pixels.
 				__journal_lv = new Listview.Listview.Listview(CEnhancedObject.GetControlStringOrRef("journal", "FormJournal"), 0, 0, (int)System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width, (int)(System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height - 52));
 				htControls.Add("__journal_lv", __journal_lv);
-				if (!CEnhancedObject.htShemotAzamim.Contains(__journal_lv))
+				if (!CEnhancedObject.htObjectNames.Contains(__journal_lv))
 				{
-					CEnhancedObject.htShemotAzamim.Add(__journal_lv, "__journal_lv");
+					CEnhancedObject.htObjectNames.Add(__journal_lv, "__journal_lv");
 				}
 				htControls.Remove("__journal_coltype");
 				__journal_coltype = new Listview.Listview.ColumnType();
 				htControls.Add("__journal_coltype", __journal_coltype);
-				if (!CEnhancedObject.htShemotAzamim.Contains(__journal_coltype))
+				if (!CEnhancedObject.htObjectNames.Contains(__journal_coltype))
 				{
-					CEnhancedObject.htShemotAzamim.Add(__journal_coltype, "__journal_coltype");
+					CEnhancedObject.htObjectNames.Add(__journal_coltype, "__journal_coltype");
 				}
 				__journal_lv.AddColumn("Получатель", 100, 1, Convert.ToBoolean("true".ToLower(cul)), (int)__journal_coltype.NText);
 				__journal_lv.AddColumn("Отправитель", 100, 1, Convert.ToBoolean("true".ToLower(cul)), (int)__journal_coltype.NText);
@@ -548,9 +548,9 @@ namespace Dbasic
 				htControls.Remove("__journal_fgimagelist");
 				__journal_fgimagelist = new draleVik.draleVik.fgImageList();
 				htControls.Add("__journal_fgimagelist", __journal_fgimagelist);
-				if (!CEnhancedObject.htShemotAzamim.Contains(__journal_fgimagelist))
+				if (!CEnhancedObject.htObjectNames.Contains(__journal_fgimagelist))
 				{
-					CEnhancedObject.htShemotAzamim.Add(__journal_fgimagelist, "__journal_fgimagelist");
+					CEnhancedObject.htObjectNames.Add(__journal_fgimagelist, "__journal_fgimagelist");
 				}
 				// The image list must be attached before __journal_xmlparse adds rows that refer
 				// to its images.
@@ -589,18 +589,18 @@ namespace Dbasic
 				htControls.Remove("__registration_regexemail");
 				__registration_regexemail = new Regex.Regex("^[\\w-\\.]+@([\\w-]+\\.)+[\\w-]{2,4}$", Convert.ToBoolean("true".ToLower(cul)), Convert.ToBoolean("false".ToLower(cul)));
 				htControls.Add("__registration_regexemail", __registration_regexemail);
-				if (!CEnhancedObject.htShemotAzamim.Contains(__registration_regexemail))
+				if (!CEnhancedObject.htObjectNames.Contains(__registration_regexemail))
 				{
-					CEnhancedObject.htShemotAzamim.Add(__registration_regexemail, "__registration_regexemail");
+					CEnhancedObject.htObjectNames.Add(__registration_regexemail, "__registration_regexemail");
 				}
 				htControls.Remove("__registration_regexpassword");
 				// Passwords are 4 to 20 letters or digits. This matches the MaxLength of 20 set on
 				// txtPass below.
 				__registration_regexpassword = new Regex.Regex("^[a-z0-9]{4,20}$", Convert.ToBoolean("true".ToLower(cul)), Convert.ToBoolean("false".ToLower(cul)));
 				htControls.Add("__registration_regexpassword", __registration_regexpassword);
-				if (!CEnhancedObject.htShemotAzamim.Contains(__registration_regexpassword))
+				if (!CEnhancedObject.htObjectNames.Contains(__registration_regexpassword))
 				{
-					CEnhancedObject.htShemotAzamim.Add(__registration_regexpassword, "__registration_regexpassword");
+					CEnhancedObject.htObjectNames.Add(__registration_regexpassword, "__registration_regexpassword");
 				}
 				__main_obj.FromControl(CEnhancedObject.GetControlStringOrRef("registration", "txtEmail"));
 				// The e-mail box is limited to 50 characters.
@@ -637,13 +637,13 @@ namespace Dbasic
 					htControls.Remove("__core_request");
 					__core_request = new HTTP.WebRequest(var__core_posturl);
 					htControls.Add("__core_request", __core_request);
-					if (!CEnhancedObject.htShemotAzamim.Contains(__core_request))
+					if (!CEnhancedObject.htObjectNames.Contains(__core_request))
 					{
-						CEnhancedObject.htShemotAzamim.Add(__core_request, "__core_request");
+						CEnhancedObject.htObjectNames.Add(__core_request, "__core_request");
 					}
 					// The reply arrives later through the Response event. This method only starts
 					// the request and returns.
-					__core_request.Response += new System.EventHandler(CEnhancedObject.MetapelEruim);
+					__core_request.Response += new System.EventHandler(CEnhancedObject.HandleLibraryEvent);
 					// The timeout is 40000 ms, that is 40 seconds.
 					__core_request.TimeOut = 40000;
 					__core_request.Method = "POST";
@@ -668,9 +668,9 @@ namespace Dbasic
 					htControls.Remove("__core_bit");
 					__core_bit = new Bitwise.Bitwise();
 					htControls.Add("__core_bit", __core_bit);
-					if (!CEnhancedObject.htShemotAzamim.Contains(__core_bit))
+					if (!CEnhancedObject.htObjectNames.Contains(__core_bit))
 					{
-						CEnhancedObject.htShemotAzamim.Add(__core_bit, "__core_bit");
+						CEnhancedObject.htObjectNames.Add(__core_bit, "__core_bit");
 					}
 					var__core_buffer = __core_bit.StringToBytes(var__core_postdata, 0, var__core_postdata.Length);
 					// ContentLength comes from the byte buffer that is actually written, not from
@@ -679,9 +679,9 @@ namespace Dbasic
 					htControls.Remove("__core_stream");
 					__core_stream = new BinaryFile.BinaryFile(__core_request.GetStream(), Convert.ToBoolean("true".ToLower(cul)));
 					htControls.Add("__core_stream", __core_stream);
-					if (!CEnhancedObject.htShemotAzamim.Contains(__core_stream))
+					if (!CEnhancedObject.htObjectNames.Contains(__core_stream))
 					{
-						CEnhancedObject.htShemotAzamim.Add(__core_stream, "__core_stream");
+						CEnhancedObject.htObjectNames.Add(__core_stream, "__core_stream");
 					}
 					__core_stream.WriteBytes((byte[])var__core_buffer);
 					// The body must be fully written before the asynchronous response is

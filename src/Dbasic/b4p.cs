@@ -128,8 +128,8 @@ public partial class b4p
     {
         quitFlag = true;
         shownForm = null;
-        if ( CEnhancedObject.htShemotAzamim != null )
-            CEnhancedObject.htShemotAzamim.Clear();
+        if ( CEnhancedObject.htObjectNames != null )
+            CEnhancedObject.htObjectNames.Clear();
         foreach ( DictionaryEntry de in htStreams )
             ((IStream)de.Value).Close();
         htStreams.Clear();
