@@ -34,9 +34,7 @@ namespace CryptoEx
 		{
 			
 			byte[] bytes = Convert.FromBase64String(b64);
-			int count = bytes.Length;
-			
-			return e.GetString(bytes,0,count);
+			return e.GetString(bytes,0,bytes.Length);
 		}
 		
 		/// <summary>

@@ -62,8 +62,7 @@ namespace CryptoEx
         public string DecryptString(byte[] CypherText, bool OAEP)
         {
             byte[] r = RSAer.Decrypt(CypherText, OAEP);
-            int count = r.Length;
-            return e.GetString(r, 0, count);
+            return e.GetString(r, 0, r.Length);
         }
 
         /// <summary>

@@ -9,7 +9,7 @@ namespace CryptoEx
 	/// </summary>
 	public class TripleDES : IDisposable
 	{
-		private TripleDESCryptoServiceProvider DESer;
+		private TripleDESCryptoServiceProvider TripleDESer;
 
 		/// <summary>
 		/// default constructor
@@ -17,7 +17,7 @@ namespace CryptoEx
 		public TripleDES()
 		{
 			//create instance of TripleDES
-			DESer = new TripleDESCryptoServiceProvider();
+			TripleDESer = new TripleDESCryptoServiceProvider();
 		}
 
         /// <summary>
@@ -29,7 +29,7 @@ namespace CryptoEx
 		public byte[] EncryptBytes(byte[] plain, int start)
 		{
 			byte[] cyph = new byte[8];
-			ICryptoTransform t = DESer.CreateEncryptor();
+			ICryptoTransform t = TripleDESer.CreateEncryptor();
 			t.TransformBlock(plain, start, 8, cyph, 0);
 			t.Dispose();
 			return cyph;
@@ -42,7 +42,7 @@ namespace CryptoEx
         public byte[] EncryptString(string PlainText)
         {
             MemoryStream memstream = new MemoryStream();
-            CryptoStream crystream = new CryptoStream(memstream, DESer.CreateEncryptor(), CryptoStreamMode.Write);
+            CryptoStream crystream = new CryptoStream(memstream, TripleDESer.CreateEncryptor(), CryptoStreamMode.Write);
             StreamWriter swriter = new StreamWriter(crystream);
             swriter.Write(PlainText);
             swriter.Close();
@@ -60,7 +60,7 @@ namespace CryptoEx
 		public byte[] DecryptBytes(byte[] code, int start)
 		{
 			byte[] plain = new byte[8];
-			ICryptoTransform t = DESer.CreateDecryptor();
+			ICryptoTransform t = TripleDESer.CreateDecryptor();
 			t.TransformBlock(code, start, 8, plain,0);
 			t.TransformBlock(code, start, 8, plain,0);
 			t.Dispose();
@@ -74,7 +74,7 @@ namespace CryptoEx
         public string DecryptString(byte[] CypherText)
         {
             MemoryStream memstream = new MemoryStream(CypherText);
-            CryptoStream crystream = new CryptoStream(memstream, DESer.CreateDecryptor(), CryptoStreamMode.Read);
+            CryptoStream crystream = new CryptoStream(memstream, TripleDESer.CreateDecryptor(), CryptoStreamMode.Read);
             StreamReader sreader = new StreamReader(crystream);
             string str = sreader.ReadToEnd();
             sreader.Close();
@@ -88,7 +88,7 @@ namespace CryptoEx
         /// </summary>
 		public void GenerateKey()
 		{
-			DESer.GenerateKey();
+			TripleDESer.GenerateKey();
 		}
 
         /// <summary>
@@ -96,7 +96,7 @@ namespace CryptoEx
         /// </summary>
 		public void GenerateIV()
 		{
-			DESer.GenerateIV();
+			TripleDESer.GenerateIV();
 		}
 
         /// <summary>
@@ -122,11 +122,11 @@ namespace CryptoEx
 		{
 			get 
 			{
-				return DESer.BlockSize;
+				return TripleDESer.BlockSize;
 			}
 			set
 			{
-				DESer.BlockSize = value;
+				TripleDESer.BlockSize = value;
 			}
 		}
 
@@ -148,11 +148,11 @@ namespace CryptoEx
         {
             get
             {
-                return (int)DESer.Mode;
+                return (int)TripleDESer.Mode;
             }
             set
             {
-                DESer.Mode = (System.Security.Cryptography.CipherMode)value;
+                TripleDESer.Mode = (System.Security.Cryptography.CipherMode)value;
             }
         }
 
@@ -163,11 +163,11 @@ namespace CryptoEx
 		{
 			get 
 			{
-				return DESer.IV;
+				return TripleDESer.IV;
 			}
 			set
 			{
-				DESer.IV = value;
+				TripleDESer.IV = value;
 			}
 		}
 
@@ -178,11 +178,11 @@ namespace CryptoEx
 		{
 			get 
 			{
-				return DESer.Key;
+				return TripleDESer.Key;
 			}
 			set
 			{
-				DESer.Key = value;
+				TripleDESer.Key = value;
 			}
 		}
 
@@ -193,11 +193,11 @@ namespace CryptoEx
         {
             get
             {
-                return DESer.KeySize;
+                return TripleDESer.KeySize;
             }
             set
             {
-                DESer.KeySize = value;
+                TripleDESer.KeySize = value;
             }
         }
 
@@ -209,9 +209,9 @@ namespace CryptoEx
 			get
 			{
 				int[] i = new int[3];
-				i[0] = DESer.LegalBlockSizes[0].MaxSize;
-				i[1] = DESer.LegalBlockSizes[0].MinSize;
-				i[2] = DESer.LegalBlockSizes[0].SkipSize;
+				i[0] = TripleDESer.LegalBlockSizes[0].MaxSize;
+				i[1] = TripleDESer.LegalBlockSizes[0].MinSize;
+				i[2] = TripleDESer.LegalBlockSizes[0].SkipSize;
 				return i;
 			}
 		}
@@ -224,17 +224,17 @@ namespace CryptoEx
 			get
 			{
 				int[] i = new int[3];
-				i[0] = DESer.LegalKeySizes[0].MaxSize;
-				i[1] = DESer.LegalKeySizes[0].MinSize;
-				i[2] = DESer.LegalKeySizes[0].SkipSize;
+				i[0] = TripleDESer.LegalKeySizes[0].MaxSize;
+				i[1] = TripleDESer.LegalKeySizes[0].MinSize;
+				i[2] = TripleDESer.LegalKeySizes[0].SkipSize;
 				return i;
 			}
 		}
 
         public void Dispose()
         {
-            DESer.Clear();
-            DESer = null;
+            TripleDESer.Clear();
+            TripleDESer = null;
         }
 	}
 }

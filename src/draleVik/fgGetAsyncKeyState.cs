@@ -26,8 +26,8 @@ namespace draleVik.draleVik
         private object[] eventKeyUp;
 
         private EventHandler KeyUpEvent;
-        private char strKeyChar;
-        private short intKeyCode;
+        private char keyChar;
+        private short keyCode;
 
         private Form form1
         {
@@ -41,7 +41,7 @@ namespace draleVik.draleVik
                 if (_form1 != null) {
                     _form1.KeyPress -= new KeyPressEventHandler(form1_KeyPress);
                     _form1.KeyUp -= new KeyEventHandler(form1_KeyUp);
-                    _form1.KeyDown -= new KeyEventHandler(FormName_KeyDown);
+                    _form1.KeyDown -= new KeyEventHandler(form1_KeyDown);
                 }
 
                 _form1 = value;
@@ -49,7 +49,7 @@ namespace draleVik.draleVik
                 if (_form1 != null) {
                     _form1.KeyPress += new KeyPressEventHandler(form1_KeyPress);
                     _form1.KeyUp += new KeyEventHandler(form1_KeyUp);
-                    _form1.KeyDown += new KeyEventHandler(FormName_KeyDown);
+                    _form1.KeyDown += new KeyEventHandler(form1_KeyDown);
                 }
             }
         }
@@ -73,11 +73,11 @@ namespace draleVik.draleVik
         {
             [MethodImpl(MethodImplOptions.Synchronized)]
             add {
-                KeyPressedEvent = (EventHandler)System.Delegate.Combine(KeyPressedEvent, value);
+                KeyPressedEvent += value;
             }
             [MethodImpl(MethodImplOptions.Synchronized)]
             remove {
-                KeyPressedEvent = (EventHandler)System.Delegate.Remove(KeyPressedEvent, value);
+                KeyPressedEvent -= value;
             }
         }
 
@@ -85,11 +85,11 @@ namespace draleVik.draleVik
         {
             [MethodImpl(MethodImplOptions.Synchronized)]
             add {
-                KeyDownEvent = (EventHandler)System.Delegate.Combine(KeyDownEvent, value);
+                KeyDownEvent += value;
             }
             [MethodImpl(MethodImplOptions.Synchronized)]
             remove {
-                KeyDownEvent = (EventHandler)System.Delegate.Remove(KeyDownEvent, value);
+                KeyDownEvent -= value;
             }
         }
 
@@ -97,41 +97,41 @@ namespace draleVik.draleVik
         {
             [MethodImpl(MethodImplOptions.Synchronized)]
             add {
-                KeyUpEvent = (EventHandler)System.Delegate.Combine(KeyUpEvent, value);
+                KeyUpEvent += value;
             }
             [MethodImpl(MethodImplOptions.Synchronized)]
             remove {
-                KeyUpEvent = (EventHandler)System.Delegate.Remove(KeyUpEvent, value);
+                KeyUpEvent -= value;
             }
         }
 
-        private void FormName_KeyDown(object sender, KeyEventArgs e)
+        private void form1_KeyDown(object sender, KeyEventArgs e)
         {
             // The checked cast throws OverflowException if the key value falls outside the short
             // range.
-            intKeyCode = checked((short)e.KeyValue);
+            keyCode = checked((short)e.KeyValue);
             // The character is derived from the key code, so it can differ from what a key press
             // would produce. For example, the letter A key gives 65 and 'A' even when lowercase is
             // typed.
-            strKeyChar = Strings.Chr(intKeyCode);
+            keyChar = Strings.Chr(keyCode);
             if (KeyDownEvent != null)
                 KeyDownEvent(eventKeyDown, null);
         }
 
         private void form1_KeyPress(object sender, KeyPressEventArgs e)
         {
-            strKeyChar = e.KeyChar;
+            keyChar = e.KeyChar;
             // Here the code is derived from the character instead, so KeyCode can differ from the
             // one set by KeyDown or KeyUp for the same key.
-            intKeyCode = checked((short)Strings.Asc(strKeyChar));
+            keyCode = checked((short)Strings.Asc(keyChar));
             if (KeyPressedEvent != null)
                 KeyPressedEvent(eventKeyPressed, null);
         }
 
         private void form1_KeyUp(object sender, KeyEventArgs e)
         {
-            intKeyCode = checked((short)e.KeyValue);
-            strKeyChar = Strings.Chr(intKeyCode);
+            keyCode = checked((short)e.KeyValue);
+            keyChar = Strings.Chr(keyCode);
             if (KeyUpEvent != null)
                 KeyUpEvent(eventKeyUp, null);
         }
@@ -139,14 +139,14 @@ namespace draleVik.draleVik
         public short KeyCode
         {
             get {
-                return intKeyCode;
+                return keyCode;
             }
         }
 
         public char KeyChar
         {
             get {
-                return strKeyChar;
+                return keyChar;
             }
         }
     }
