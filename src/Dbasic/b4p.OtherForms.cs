@@ -18,17 +18,17 @@ namespace Dbasic
 				var__screen_controls = this.Other.GetControls("screen", "");
 				index = "0";
 				last = ((System.Array)var__screen_controls).GetLength(0) - 1d;
-				counter = double.Parse(index, (System.IFormatProvider)cul);
+				counter = double.Parse(index, cul);
 				while (counter <= last)
 				{
 					handled = false;
-					string name = ((string[])var__screen_controls)[(int)(index == "" ? 0d : double.Parse(index, (System.IFormatProvider)cul))];
+					string name = ((string[])var__screen_controls)[(int)(index == "" ? 0d : double.Parse(index, cul))];
 					controlType = this.Other.ControlType("screen", name == null ? "" : name);
 					while (true)
 					{
 						if (controlType == "ListBox" || controlType == "NumUpDown" || controlType == "Button" || controlType == "TextBox" || controlType == "Label" || controlType == "ComboBox" || controlType == "Panel" || controlType == "RadioBtn" || controlType == "Table" || controlType == "ImageButton" || controlType == "CheckBox" || controlType == "Image")
 						{
-							System.Windows.Forms.Control control = (System.Windows.Forms.Control)htControls[(object)("_" + Dbasic.Other.FixRuntimeControlName(name == null ? "" : name, "screen").ToLower(cul))];
+							System.Windows.Forms.Control control = (System.Windows.Forms.Control)htControls["_" + Dbasic.Other.FixRuntimeControlName(name == null ? "" : name, "screen").ToLower(cul)];
 							control.Left = (int)(2d * control.Left);
 							control.Top = (int)(2d * control.Top);
 							control.Height = (int)(2d * control.Height);
@@ -41,8 +41,8 @@ namespace Dbasic
 						}
 						controlType = "0";
 					}
-					double next = counter = counter + 1d;
-					index = next.ToString((System.IFormatProvider)cul);
+					counter = counter + 1d;
+					index = counter.ToString(cul);
 				}
 				result = "";
 			}
@@ -76,43 +76,43 @@ namespace Dbasic
 			{
 				index = "0";
 				last = __journal_xmllist.Count - 1d;
-				counter = double.Parse(index, (System.IFormatProvider)cul);
+				counter = double.Parse(index, cul);
 				while (counter <= last)
 				{
-					if (__journal_xmllist[(int)(index == "" ? 0d : double.Parse(index, (System.IFormatProvider)cul))].ToString().IndexOf("<smsid>" + var__xml_smsid + "</smsid>", 0) > -1d)
+					if (__journal_xmllist[(int)(index == "" ? 0d : double.Parse(index, cul))].ToString().IndexOf("<smsid>" + var__xml_smsid + "</smsid>", 0) > -1d)
 					{
-						record = this.Other.SubString(__journal_xmllist[(int)(index == "" ? 0d : double.Parse(index, (System.IFormatProvider)cul))].ToString(), 0, __journal_xmllist[(int)(index == "" ? 0d : double.Parse(index, (System.IFormatProvider)cul))].ToString().IndexOf("<status>", 0));
+						record = this.Other.SubString(__journal_xmllist[(int)(index == "" ? 0d : double.Parse(index, cul))].ToString(), 0, __journal_xmllist[(int)(index == "" ? 0d : double.Parse(index, cul))].ToString().IndexOf("<status>", 0));
 						record = record + "<status>" + var_status + "</status>\r\n";
-						__journal_xmllist[(int)(index == "" ? 0d : double.Parse(index, (System.IFormatProvider)cul))] = (object)record;
+						__journal_xmllist[(int)(index == "" ? 0d : double.Parse(index, cul))] = record;
 					}
-					double next = counter = counter + 1d;
-					index = next.ToString((System.IFormatProvider)cul);
+					counter = counter + 1d;
+					index = counter.ToString(cul);
 				}
-				htStreams.Add((object)"_xml_c", (object)new CStreamWriter(System.IO.Path.Combine(b4pdir, b4pdir + "\\journal.xml"), false, System.Text.Encoding.UTF8));
-				((System.IO.StreamWriter)htStreams[(object)"_xml_c"]).WriteLine(__xml_addheader());
+				htStreams.Add("_xml_c", new CStreamWriter(System.IO.Path.Combine(b4pdir, b4pdir + "\\journal.xml"), false, System.Text.Encoding.UTF8));
+				((System.IO.StreamWriter)htStreams["_xml_c"]).WriteLine(__xml_addheader());
 				index = "0";
 				lastWrite = __journal_xmllist.Count - 1d;
-				writeCounter = double.Parse(index, (System.IFormatProvider)cul);
+				writeCounter = double.Parse(index, cul);
 				while (writeCounter <= lastWrite)
 				{
-					((System.IO.StreamWriter)htStreams[(object)"_xml_c"]).WriteLine("<sms>" + __journal_xmllist[(int)(index == "" ? 0d : double.Parse(index, (System.IFormatProvider)cul))].ToString() + "</sms>");
-					double nextWrite = writeCounter = writeCounter + 1d;
-					index = nextWrite.ToString((System.IFormatProvider)cul);
+					((System.IO.StreamWriter)htStreams["_xml_c"]).WriteLine("<sms>" + __journal_xmllist[(int)(index == "" ? 0d : double.Parse(index, cul))].ToString() + "</sms>");
+					writeCounter = writeCounter + 1d;
+					index = writeCounter.ToString(cul);
 				}
-				if (htStreams.Contains((object)"_xml_c"))
+				if (htStreams.Contains("_xml_c"))
 				{
-					((IStream)htStreams[(object)"_xml_c"]).Close();
-					htStreams.Remove((object)"_xml_c");
+					((IStream)htStreams["_xml_c"]).Close();
+					htStreams.Remove("_xml_c");
 					System.GC.Collect();
 				}
 				result = "";
 			}
 			catch (System.Exception ex)
 			{
-				if (htStreams.Contains((object)"_xml_c"))
+				if (htStreams.Contains("_xml_c"))
 				{
-					IStream failed = (IStream)htStreams[(object)"_xml_c"];
-					htStreams.Remove((object)"_xml_c");
+					IStream failed = (IStream)htStreams["_xml_c"];
+					htStreams.Remove("_xml_c");
 					failed.Close();
 				}
 				ShowError(ex, "__xml_setxmlstatus");
@@ -139,26 +139,26 @@ namespace Dbasic
 			string result;
 			try
 			{
-				if (System.IO.File.Exists(System.IO.Path.Combine(b4pdir, b4pdir + "\\journal.xml")).ToString((System.IFormatProvider)cul).ToLower(cul).ToLower(cul) == "true")
+				if (System.IO.File.Exists(System.IO.Path.Combine(b4pdir, b4pdir + "\\journal.xml")))
 				{
-					htStreams.Add((object)"_journal_c", (object)new CStreamReader(System.IO.Path.Combine(b4pdir, b4pdir + "\\journal.xml"), System.Text.Encoding.UTF8));
-					content = ((System.IO.StreamReader)htStreams[(object)"_journal_c"]).ReadToEnd();
-					if (htStreams.Contains((object)"_journal_c"))
+					htStreams.Add("_journal_c", new CStreamReader(System.IO.Path.Combine(b4pdir, b4pdir + "\\journal.xml"), System.Text.Encoding.UTF8));
+					content = ((System.IO.StreamReader)htStreams["_journal_c"]).ReadToEnd();
+					if (htStreams.Contains("_journal_c"))
 					{
-						((IStream)htStreams[(object)"_journal_c"]).Close();
-						htStreams.Remove((object)"_journal_c");
+						((IStream)htStreams["_journal_c"]).Close();
+						htStreams.Remove("_journal_c");
 						System.GC.Collect();
 					}
 				}
 				else
 				{
-					htStreams.Add((object)"_journal_c", (object)new CStreamWriter(System.IO.Path.Combine(b4pdir, b4pdir + "\\journal.xml"), false, System.Text.Encoding.UTF8));
+					htStreams.Add("_journal_c", new CStreamWriter(System.IO.Path.Combine(b4pdir, b4pdir + "\\journal.xml"), false, System.Text.Encoding.UTF8));
 					content = __xml_addheader();
-					((System.IO.StreamWriter)htStreams[(object)"_journal_c"]).WriteLine(content);
-					if (htStreams.Contains((object)"_journal_c"))
+					((System.IO.StreamWriter)htStreams["_journal_c"]).WriteLine(content);
+					if (htStreams.Contains("_journal_c"))
 					{
-						((IStream)htStreams[(object)"_journal_c"]).Close();
-						htStreams.Remove((object)"_journal_c");
+						((IStream)htStreams["_journal_c"]).Close();
+						htStreams.Remove("_journal_c");
 						System.GC.Collect();
 					}
 				}
@@ -168,10 +168,10 @@ namespace Dbasic
 			}
 			catch (System.Exception ex)
 			{
-				if (htStreams.Contains((object)"_journal_c"))
+				if (htStreams.Contains("_journal_c"))
 				{
-					IStream failed = (IStream)htStreams[(object)"_journal_c"];
-					htStreams.Remove((object)"_journal_c");
+					IStream failed = (IStream)htStreams["_journal_c"];
+					htStreams.Remove("_journal_c");
 					failed.Close();
 				}
 				ShowError(ex, "__journal_xmlparse");
@@ -183,13 +183,13 @@ namespace Dbasic
 		{
 			try
 			{
-				System.Windows.Forms.Cursor.Current = bool.Parse("true".ToLower(cul)) ? System.Windows.Forms.Cursors.WaitCursor : System.Windows.Forms.Cursors.Default;
-				htControls.Remove((object)"__xml_wtr");
+				System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
+				htControls.Remove("__xml_wtr");
 				__xml_wtr = new XML.XMLWriter();
-				htControls.Add((object)"__xml_wtr", (object)__xml_wtr);
-				if (!CEnhancedObject.htObjectNames.Contains((object)__xml_wtr))
+				htControls.Add("__xml_wtr", __xml_wtr);
+				if (!CEnhancedObject.htObjectNames.Contains(__xml_wtr))
 				{
-					CEnhancedObject.htObjectNames.Add((object)__xml_wtr, (object)"__xml_wtr");
+					CEnhancedObject.htObjectNames.Add(__xml_wtr, "__xml_wtr");
 				}
 				__xml_wtr.Open(b4pdir + "\\settings.xml");
 				__xml_wtr.WriteStartElement("settings");
@@ -204,7 +204,7 @@ namespace Dbasic
 				__xml_wtr.WriteElementString("proxy_password", var__core_proxypassword);
 				__xml_wtr.WriteEndElement();
 				__xml_wtr.Close();
-				System.Windows.Forms.Cursor.Current = bool.Parse("false".ToLower(cul)) ? System.Windows.Forms.Cursors.WaitCursor : System.Windows.Forms.Cursors.Default;
+				System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
 				return "";
 			}
 			catch (System.Exception ex)
@@ -254,21 +254,21 @@ namespace Dbasic
 			string result;
 			try
 			{
-				if (__settings_chkuseproxy.Checked.ToString((System.IFormatProvider)cul).ToLower(cul) == "true")
+				if (__settings_chkuseproxy.Checked)
 				{
 					var__core_useproxy = "true";
-					((System.Windows.Forms.Control)__settings_txtproxyhost).Enabled = bool.Parse("true".ToLower(cul));
-					((System.Windows.Forms.Control)__settings_txtproxyport).Enabled = bool.Parse("true".ToLower(cul));
-					((System.Windows.Forms.Control)__settings_txtproxylogin).Enabled = bool.Parse("true".ToLower(cul));
-					((System.Windows.Forms.Control)__settings_txtproxypassword).Enabled = bool.Parse("true".ToLower(cul));
+					__settings_txtproxyhost.Enabled = true;
+					__settings_txtproxyport.Enabled = true;
+					__settings_txtproxylogin.Enabled = true;
+					__settings_txtproxypassword.Enabled = true;
 				}
 				else
 				{
 					var__core_useproxy = "false";
-					((System.Windows.Forms.Control)__settings_txtproxyhost).Enabled = bool.Parse("false".ToLower(cul));
-					((System.Windows.Forms.Control)__settings_txtproxyport).Enabled = bool.Parse("false".ToLower(cul));
-					((System.Windows.Forms.Control)__settings_txtproxylogin).Enabled = bool.Parse("false".ToLower(cul));
-					((System.Windows.Forms.Control)__settings_txtproxypassword).Enabled = bool.Parse("false".ToLower(cul));
+					__settings_txtproxyhost.Enabled = false;
+					__settings_txtproxyport.Enabled = false;
+					__settings_txtproxylogin.Enabled = false;
+					__settings_txtproxypassword.Enabled = false;
 				}
 				result = "";
 			}
@@ -293,22 +293,22 @@ namespace Dbasic
 			{
 				__journal_lv.RemoveAllRows();
 				__journal_fgimagelist.clear();
-				System.Windows.Forms.Cursor.Current = bool.Parse("true".ToLower(cul)) ? System.Windows.Forms.Cursors.WaitCursor : System.Windows.Forms.Cursors.Default;
+				System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
 				index = "0";
 				last = __journal_xmllist.Count - 1d;
-				counter = double.Parse(index, (System.IFormatProvider)cul);
+				counter = double.Parse(index, cul);
 				while (counter <= last)
 				{
-					to = __xml_getxmltag(__journal_xmllist[(int)(index == "" ? 0d : double.Parse(index, (System.IFormatProvider)cul))].ToString(), "to");
-					from = __xml_getxmltag(__journal_xmllist[(int)(index == "" ? 0d : double.Parse(index, (System.IFormatProvider)cul))].ToString(), "from");
-					message = __xml_getxmltag(__journal_xmllist[(int)(index == "" ? 0d : double.Parse(index, (System.IFormatProvider)cul))].ToString(), "message");
-					date = __xml_getxmltag(__journal_xmllist[(int)(index == "" ? 0d : double.Parse(index, (System.IFormatProvider)cul))].ToString(), "date");
-					status = __xml_getxmltag(__journal_xmllist[(int)(index == "" ? 0d : double.Parse(index, (System.IFormatProvider)cul))].ToString(), "status");
+					to = __xml_getxmltag(__journal_xmllist[(int)(index == "" ? 0d : double.Parse(index, cul))].ToString(), "to");
+					from = __xml_getxmltag(__journal_xmllist[(int)(index == "" ? 0d : double.Parse(index, cul))].ToString(), "from");
+					message = __xml_getxmltag(__journal_xmllist[(int)(index == "" ? 0d : double.Parse(index, cul))].ToString(), "message");
+					date = __xml_getxmltag(__journal_xmllist[(int)(index == "" ? 0d : double.Parse(index, cul))].ToString(), "date");
+					status = __xml_getxmltag(__journal_xmllist[(int)(index == "" ? 0d : double.Parse(index, cul))].ToString(), "status");
 					__journal_addrecord(to, from, message, date, status);
-					double next = counter = counter + 1d;
-					index = next.ToString((System.IFormatProvider)cul);
+					counter = counter + 1d;
+					index = counter.ToString(cul);
 				}
-				System.Windows.Forms.Cursor.Current = bool.Parse("false".ToLower(cul)) ? System.Windows.Forms.Cursors.WaitCursor : System.Windows.Forms.Cursors.Default;
+				System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
 				result = "";
 			}
 			catch (System.Exception ex)
@@ -323,25 +323,25 @@ namespace Dbasic
 			try
 			{
 				__update_formupdate.show();
-				((System.Windows.Forms.Control)__update_lblversion).Text = "Ваша версия: " + var__main_versionnum;
+				__update_lblversion.Text = "Ваша версия: " + var__main_versionnum;
 				if (LCompareEqual(var__main_vga, "1"))
 				{
-					htControls.Remove((object)"__update_bar");
+					htControls.Remove("__update_bar");
 					__update_bar = new ProgressBar.ProgressBar(CEnhancedObject.GetControlStringOrRef("update", "FormUpdate"), 5, 246, 230, 20);
-					htControls.Add((object)"__update_bar", (object)__update_bar);
-					if (!CEnhancedObject.htObjectNames.Contains((object)__update_bar))
+					htControls.Add("__update_bar", __update_bar);
+					if (!CEnhancedObject.htObjectNames.Contains(__update_bar))
 					{
-						CEnhancedObject.htObjectNames.Add((object)__update_bar, (object)"__update_bar");
+						CEnhancedObject.htObjectNames.Add(__update_bar, "__update_bar");
 					}
 				}
 				else
 				{
-					htControls.Remove((object)"__update_bar");
+					htControls.Remove("__update_bar");
 					__update_bar = new ProgressBar.ProgressBar(CEnhancedObject.GetControlStringOrRef("update", "FormUpdate"), 10, 492, 460, 40);
-					htControls.Add((object)"__update_bar", (object)__update_bar);
-					if (!CEnhancedObject.htObjectNames.Contains((object)__update_bar))
+					htControls.Add("__update_bar", __update_bar);
+					if (!CEnhancedObject.htObjectNames.Contains(__update_bar))
 					{
-						CEnhancedObject.htObjectNames.Add((object)__update_bar, (object)"__update_bar");
+						CEnhancedObject.htObjectNames.Add(__update_bar, "__update_bar");
 					}
 				}
 				__update_bar.Minimum = 0;
@@ -358,13 +358,13 @@ namespace Dbasic
 			string result;
 			try
 			{
-				if (System.IO.File.Exists(System.IO.Path.Combine(b4pdir, b4pdir + "/help/help.html")).ToString((System.IFormatProvider)cul).ToLower(cul).ToLower(cul) == "true")
+				if (System.IO.File.Exists(System.IO.Path.Combine(b4pdir, b4pdir + "/help/help.html")))
 				{
 					this.Other.Shell(b4pdir + "/help/help.html", "");
 				}
 				else
 				{
-					((int)MessageBox.Show("Файл справки не найден.\r\nПожалуйста, переустановите программу.", "", MessageBoxButtons.OK, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1)).ToString((System.IFormatProvider)cul);
+					MessageBox.Show("Файл справки не найден.\r\nПожалуйста, переустановите программу.", "", MessageBoxButtons.OK, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1);
 				}
 				result = "";
 			}
@@ -375,21 +375,12 @@ namespace Dbasic
 			}
 			return result;
 		}
-		private string __xml_createxml(string var__xml_referense, string var__xml_name)
+		private string __xml_createxml(string var__xml_reference, string var__xml_name)
 		{
 			string result;
 			try
 			{
-				string[] parts = new string[8];
-				parts[0] = __xml_addheader();
-				parts[1] = "\r\n<";
-				parts[2] = var__xml_name;
-				parts[3] = ">";
-				parts[4] = var__xml_referense;
-				parts[5] = "\r\n</";
-				parts[6] = var__xml_name;
-				parts[7] = ">";
-				result = string.Concat(parts);
+				result = __xml_addheader() + "\r\n<" + var__xml_name + ">" + var__xml_reference + "\r\n</" + var__xml_name + ">";
 			}
 			catch (System.Exception ex)
 			{
@@ -418,17 +409,17 @@ namespace Dbasic
 			string result;
 			try
 			{
-				if (((System.Windows.Forms.Control)__registration_txtemail).Text.Length.ToString((System.IFormatProvider)cul) == "0" || ((System.Windows.Forms.Control)__registration_txtpass).Text.Length.ToString((System.IFormatProvider)cul) == "0")
+				if (__registration_txtemail.Text.Length == 0 || __registration_txtpass.Text.Length == 0)
 				{
 					result = "Заполните все поля.";
 				}
 				else
 				{
-					if (__registration_regexemail.IsMatch(((System.Windows.Forms.Control)__registration_txtemail).Text).ToString((System.IFormatProvider)cul).ToLower(cul) == "false")
+					if (!__registration_regexemail.IsMatch(__registration_txtemail.Text))
 					{
 						errors = "Недопустимый Email.\r\n";
 					}
-					if (__registration_regexpassword.IsMatch(((System.Windows.Forms.Control)__registration_txtpass).Text).ToString((System.IFormatProvider)cul).ToLower(cul) == "false")
+					if (!__registration_regexpassword.IsMatch(__registration_txtpass.Text))
 					{
 						errors += "Недопустимый пароль.";
 					}
@@ -483,11 +474,11 @@ namespace Dbasic
 				status = __xml_getxmltag(var__core_result, "Status");
 				if (LCompareEqual(status, "301"))
 				{
-					((System.Windows.Forms.Control)__main_lblcreditscounter).Text = "0";
+					__main_lblcreditscounter.Text = "0";
 					var__core_credits = "0";
 					__settings_savesettings();
 				}
-				((int)MessageBox.Show(__main_getdescbycode(status), "Ошибка", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error, System.Windows.Forms.MessageBoxDefaultButton.Button1)).ToString((System.IFormatProvider)cul);
+				MessageBox.Show(__main_getdescbycode(status), "Ошибка", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error, System.Windows.Forms.MessageBoxDefaultButton.Button1);
 				result = "";
 			}
 			catch (System.Exception ex)
@@ -502,22 +493,22 @@ namespace Dbasic
 			try
 			{
 				bool handled = false;
-				string ending = this.Other.SubString(((System.Windows.Forms.Control)(Dbasic.EnhancedControls.CEnhancedLabel)htControls[(object)("_" + Dbasic.Other.FixRuntimeControlName("StatusText", "status").ToLower(cul))]).Text, (int)(((System.Windows.Forms.Control)(Dbasic.EnhancedControls.CEnhancedLabel)htControls[(object)("_" + Dbasic.Other.FixRuntimeControlName("StatusText", "status").ToLower(cul))]).Text.Length - 3d), 3);
+				string ending = this.Other.SubString(((Dbasic.EnhancedControls.CEnhancedLabel)htControls["_" + Dbasic.Other.FixRuntimeControlName("StatusText", "status").ToLower(cul)]).Text, (int)(((Dbasic.EnhancedControls.CEnhancedLabel)htControls["_" + Dbasic.Other.FixRuntimeControlName("StatusText", "status").ToLower(cul)]).Text.Length - 3d), 3);
 				while (true)
 				{
 					if (ending == "...")
 					{
-						((System.Windows.Forms.Control)(Dbasic.EnhancedControls.CEnhancedLabel)htControls[(object)("_" + Dbasic.Other.FixRuntimeControlName("StatusText", "status").ToLower(cul))]).Text = this.Other.SubString(((System.Windows.Forms.Control)(Dbasic.EnhancedControls.CEnhancedLabel)htControls[(object)("_" + Dbasic.Other.FixRuntimeControlName("StatusText", "status").ToLower(cul))]).Text, 0, (int)(((System.Windows.Forms.Control)(Dbasic.EnhancedControls.CEnhancedLabel)htControls[(object)("_" + Dbasic.Other.FixRuntimeControlName("StatusText", "status").ToLower(cul))]).Text.Length - 3d));
+						((Dbasic.EnhancedControls.CEnhancedLabel)htControls["_" + Dbasic.Other.FixRuntimeControlName("StatusText", "status").ToLower(cul)]).Text = this.Other.SubString(((Dbasic.EnhancedControls.CEnhancedLabel)htControls["_" + Dbasic.Other.FixRuntimeControlName("StatusText", "status").ToLower(cul)]).Text, 0, (int)(((Dbasic.EnhancedControls.CEnhancedLabel)htControls["_" + Dbasic.Other.FixRuntimeControlName("StatusText", "status").ToLower(cul)]).Text.Length - 3d));
 						handled = true;
 					}
 					else if (ending == ".")
 					{
-						((System.Windows.Forms.Control)(Dbasic.EnhancedControls.CEnhancedLabel)htControls[(object)("_" + Dbasic.Other.FixRuntimeControlName("StatusText", "status").ToLower(cul))]).Text = ((System.Windows.Forms.Control)(Dbasic.EnhancedControls.CEnhancedLabel)htControls[(object)("_" + Dbasic.Other.FixRuntimeControlName("StatusText", "status").ToLower(cul))]).Text + ".";
+						((Dbasic.EnhancedControls.CEnhancedLabel)htControls["_" + Dbasic.Other.FixRuntimeControlName("StatusText", "status").ToLower(cul)]).Text = ((Dbasic.EnhancedControls.CEnhancedLabel)htControls["_" + Dbasic.Other.FixRuntimeControlName("StatusText", "status").ToLower(cul)]).Text + ".";
 						handled = true;
 					}
 					else if (ending == "..")
 					{
-						((System.Windows.Forms.Control)(Dbasic.EnhancedControls.CEnhancedLabel)htControls[(object)("_" + Dbasic.Other.FixRuntimeControlName("StatusText", "status").ToLower(cul))]).Text = ((System.Windows.Forms.Control)(Dbasic.EnhancedControls.CEnhancedLabel)htControls[(object)("_" + Dbasic.Other.FixRuntimeControlName("StatusText", "status").ToLower(cul))]).Text + ".";
+						((Dbasic.EnhancedControls.CEnhancedLabel)htControls["_" + Dbasic.Other.FixRuntimeControlName("StatusText", "status").ToLower(cul)]).Text = ((Dbasic.EnhancedControls.CEnhancedLabel)htControls["_" + Dbasic.Other.FixRuntimeControlName("StatusText", "status").ToLower(cul)]).Text + ".";
 						handled = true;
 					}
 					else
@@ -527,7 +518,7 @@ namespace Dbasic
 							ending = "0";
 							continue;
 						}
-						((System.Windows.Forms.Control)(Dbasic.EnhancedControls.CEnhancedLabel)htControls[(object)("_" + Dbasic.Other.FixRuntimeControlName("StatusText", "status").ToLower(cul))]).Text = ((System.Windows.Forms.Control)(Dbasic.EnhancedControls.CEnhancedLabel)htControls[(object)("_" + Dbasic.Other.FixRuntimeControlName("StatusText", "status").ToLower(cul))]).Text + ".";
+						((Dbasic.EnhancedControls.CEnhancedLabel)htControls["_" + Dbasic.Other.FixRuntimeControlName("StatusText", "status").ToLower(cul)]).Text = ((Dbasic.EnhancedControls.CEnhancedLabel)htControls["_" + Dbasic.Other.FixRuntimeControlName("StatusText", "status").ToLower(cul)]).Text + ".";
 						handled = true;
 					}
 					if (handled || !(ending == ""))
@@ -571,16 +562,16 @@ namespace Dbasic
 				end = "0";
 				var__xml_xmlnames = new string[]
 				{};
-				while ("true".ToLower(cul) == "true")
+				while (true)
 				{
-					start = var__xml_str.IndexOf("<" + var__xml_tagname + ">", (int)(end == "" ? 0d : double.Parse(end, (System.IFormatProvider)cul))).ToString((System.IFormatProvider)cul);
-					if (LCompareEqual(start, (-1d).ToString((System.IFormatProvider)cul)))
+					start = var__xml_str.IndexOf("<" + var__xml_tagname + ">", (int)(end == "" ? 0d : double.Parse(end, cul))).ToString(cul);
+					if (LCompareEqual(start, "-1"))
 					{
 						break;
 					}
-					end = var__xml_str.IndexOf("</" + var__xml_tagname + ">", (int)(start == "" ? 0d : double.Parse(start, (System.IFormatProvider)cul))).ToString((System.IFormatProvider)cul);
-					item = this.Other.SubString(var__xml_str, (int)((start == "" ? 0d : double.Parse(start, (System.IFormatProvider)cul)) + var__xml_tagname.Length + 2d), (int)((end == "" ? 0d : double.Parse(end, (System.IFormatProvider)cul)) - (start == "" ? 0d : double.Parse(start, (System.IFormatProvider)cul)) - (var__xml_tagname.Length + 2d)));
-					__journal_xmllist.Add((object)item);
+					end = var__xml_str.IndexOf("</" + var__xml_tagname + ">", (int)(start == "" ? 0d : double.Parse(start, cul))).ToString(cul);
+					item = this.Other.SubString(var__xml_str, (int)((start == "" ? 0d : double.Parse(start, cul)) + var__xml_tagname.Length + 2d), (int)((end == "" ? 0d : double.Parse(end, cul)) - (start == "" ? 0d : double.Parse(start, cul)) - (var__xml_tagname.Length + 2d)));
+					__journal_xmllist.Add(item);
 				}
 				result = "";
 			}
@@ -598,7 +589,7 @@ namespace Dbasic
 			try
 			{
 				__status_close();
-				if (var__core_result.Length.ToString((System.IFormatProvider)cul) == "0")
+				if (var__core_result.Length == 0)
 				{
 					return "";
 				}
@@ -643,7 +634,7 @@ namespace Dbasic
 							command = "0";
 							continue;
 						}
-						return ((int)MessageBox.Show("Команда не распознана:\r\n" + __xml_getxmlname(var__core_result), "Ошибка", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error, System.Windows.Forms.MessageBoxDefaultButton.Button1)).ToString((System.IFormatProvider)cul);
+						return ((int)MessageBox.Show("Команда не распознана:\r\n" + __xml_getxmlname(var__core_result), "Ошибка", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error, System.Windows.Forms.MessageBoxDefaultButton.Button1)).ToString(cul);
 					}
 					if (handled || !(command == ""))
 					{
@@ -665,8 +656,8 @@ namespace Dbasic
 			string result;
 			try
 			{
-				((int)MessageBox.Show("Файл успешно загружен.\r\nСейчас будет произведено обновление программы.", "", MessageBoxButtons.OK, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1)).ToString((System.IFormatProvider)cul);
-				__update_timer1.Enabled = bool.Parse("false".ToLower(cul));
+				MessageBox.Show("Файл успешно загружен.\r\nСейчас будет произведено обновление программы.", "", MessageBoxButtons.OK, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1);
+				__update_timer1.Enabled = false;
 				this.Other.Shell(b4pdir + "\\SMSPuller.cab", "");
 				result = "";
 			}
@@ -711,32 +702,32 @@ namespace Dbasic
 			{
 				if (LCompareEqual(var__update_cancel, "false"))
 				{
-					System.Windows.Forms.Cursor.Current = bool.Parse("true".ToLower(cul)) ? System.Windows.Forms.Cursors.WaitCursor : System.Windows.Forms.Cursors.Default;
-					htControls.Remove((object)"__update_updaterequest");
+					System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
+					htControls.Remove("__update_updaterequest");
 					__update_updaterequest = new HTTP.WebRequest(var__update_downloadurl);
-					htControls.Add((object)"__update_updaterequest", (object)__update_updaterequest);
-					if (!CEnhancedObject.htObjectNames.Contains((object)__update_updaterequest))
+					htControls.Add("__update_updaterequest", __update_updaterequest);
+					if (!CEnhancedObject.htObjectNames.Contains(__update_updaterequest))
 					{
-						CEnhancedObject.htObjectNames.Add((object)__update_updaterequest, (object)"__update_updaterequest");
+						CEnhancedObject.htObjectNames.Add(__update_updaterequest, "__update_updaterequest");
 					}
 					__update_updaterequest.Response += new System.EventHandler(CEnhancedObject.HandleLibraryEvent);
-					htControls.Remove((object)"__update_updateresponse");
+					htControls.Remove("__update_updateresponse");
 					__update_updateresponse = new HTTP.WebResponse();
-					htControls.Add((object)"__update_updateresponse", (object)__update_updateresponse);
-					if (!CEnhancedObject.htObjectNames.Contains((object)__update_updateresponse))
+					htControls.Add("__update_updateresponse", __update_updateresponse);
+					if (!CEnhancedObject.htObjectNames.Contains(__update_updateresponse))
 					{
-						CEnhancedObject.htObjectNames.Add((object)__update_updateresponse, (object)"__update_updateresponse");
+						CEnhancedObject.htObjectNames.Add(__update_updateresponse, "__update_updateresponse");
 					}
 					__update_updateresponse.Stream += new System.EventHandler(CEnhancedObject.HandleLibraryEvent);
 					__update_updaterequest.GetAsyncResponse();
 				}
 				else
 				{
-					__update_updateresponse.CancelStream = bool.Parse("true".ToLower(cul));
-					__update_timer1.Enabled = bool.Parse("false".ToLower(cul));
+					__update_updateresponse.CancelStream = true;
+					__update_timer1.Enabled = false;
 					var__update_cancel = "false";
 					__update_bar.Value = 0;
-					((int)MessageBox.Show("Обновление было прервано", "", MessageBoxButtons.OK, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1)).ToString((System.IFormatProvider)cul);
+					MessageBox.Show("Обновление было прервано", "", MessageBoxButtons.OK, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1);
 				}
 				result = "";
 			}
@@ -751,8 +742,8 @@ namespace Dbasic
 		{
 			try
 			{
-				((Dbasic.EnhancedControls.CEnhancedTimer)htControls[(object)("_" + Dbasic.Other.FixRuntimeControlName("StatusTimer", "status").ToLower(cul))]).Enabled = bool.Parse("false".ToLower(cul));
-				((System.Windows.Forms.Control)(Dbasic.EnhancedControls.CEnhancedPanel)htControls[(object)("_" + Dbasic.Other.FixRuntimeControlName("StatusPanel", "status").ToLower(cul))]).Visible = bool.Parse("false".ToLower(cul));
+				((Dbasic.EnhancedControls.CEnhancedTimer)htControls["_" + Dbasic.Other.FixRuntimeControlName("StatusTimer", "status").ToLower(cul)]).Enabled = false;
+				((Dbasic.EnhancedControls.CEnhancedPanel)htControls["_" + Dbasic.Other.FixRuntimeControlName("StatusPanel", "status").ToLower(cul)]).Visible = false;
 				return "";
 			}
 			catch (System.Exception ex)
@@ -761,21 +752,12 @@ namespace Dbasic
 				return "";
 			}
 		}
-		private string __xml_addelement(string var__xml_referense, string var__xml_tagname, string var__xml_value)
+		private string __xml_addelement(string var__xml_reference, string var__xml_tagname, string var__xml_value)
 		{
 			string result;
 			try
 			{
-				string[] parts = new string[8];
-				parts[0] = var__xml_referense;
-				parts[1] = "\r\n<";
-				parts[2] = var__xml_tagname;
-				parts[3] = ">";
-				parts[4] = var__xml_value;
-				parts[5] = "</";
-				parts[6] = var__xml_tagname;
-				parts[7] = ">";
-				result = string.Concat(parts);
+				result = var__xml_reference + "\r\n<" + var__xml_tagname + ">" + var__xml_value + "</" + var__xml_tagname + ">";
 			}
 			catch (System.Exception ex)
 			{
