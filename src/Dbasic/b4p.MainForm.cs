@@ -14,15 +14,15 @@ namespace Dbasic {
         this.__main_flb = new FormLib.FormLib((System.Windows.Forms.Form)CEnhancedObject.GetControlStringOrRef("main","FormSend"),this) ; htControls.Add("__main_flb",this.__main_flb) ; if (!CEnhancedObject.htObjectNames.Contains(this.__main_flb)) CEnhancedObject.htObjectNames.Add(this.__main_flb,"__main_flb") ; 
         this.__main_flb.Resize += new EventHandler(CEnhancedObject.HandleLibraryEvent) ;
         htControls.Remove("__main_regexmessage") ;
-        this.__main_regexmessage = new Regex.Regex("[а-я]",Boolean.Parse("true".ToLower(cul)),Boolean.Parse("false".ToLower(cul))) ; htControls.Add("__main_regexmessage",this.__main_regexmessage) ; if (!CEnhancedObject.htObjectNames.Contains(this.__main_regexmessage)) CEnhancedObject.htObjectNames.Add(this.__main_regexmessage,"__main_regexmessage") ; 
+        this.__main_regexmessage = new Regex.Regex("[а-я]",true,false) ; htControls.Add("__main_regexmessage",this.__main_regexmessage) ; if (!CEnhancedObject.htObjectNames.Contains(this.__main_regexmessage)) CEnhancedObject.htObjectNames.Add(this.__main_regexmessage,"__main_regexmessage") ; 
         htControls.Remove("__main_regexfromphone") ;
-        this.__main_regexfromphone = new Regex.Regex("[^(a-z\\d\\.)]",Boolean.Parse("true".ToLower(cul)),Boolean.Parse("false".ToLower(cul))) ; htControls.Add("__main_regexfromphone",this.__main_regexfromphone) ; if (!CEnhancedObject.htObjectNames.Contains(this.__main_regexfromphone)) CEnhancedObject.htObjectNames.Add(this.__main_regexfromphone,"__main_regexfromphone") ; 
+        this.__main_regexfromphone = new Regex.Regex("[^(a-z\\d\\.)]",true,false) ; htControls.Add("__main_regexfromphone",this.__main_regexfromphone) ; if (!CEnhancedObject.htObjectNames.Contains(this.__main_regexfromphone)) CEnhancedObject.htObjectNames.Add(this.__main_regexfromphone,"__main_regexfromphone") ; 
         htControls.Remove("__main_regexpreparephonenumber") ;
         this.__main_regexpreparephonenumber = new Regex.Regex("[^0-9]") ; htControls.Add("__main_regexpreparephonenumber",this.__main_regexpreparephonenumber) ; if (!CEnhancedObject.htObjectNames.Contains(this.__main_regexpreparephonenumber)) CEnhancedObject.htObjectNames.Add(this.__main_regexpreparephonenumber,"__main_regexpreparephonenumber") ; 
         this.__settings_readsettings();
         this.__main_lblcreditscounter.Text = this.var__core_credits;
         htControls.Remove("__main_obj") ;
-        this.__main_obj = new Door.Object(Boolean.Parse("false".ToLower(cul))) ; htControls.Add("__main_obj",this.__main_obj) ; if (!CEnhancedObject.htObjectNames.Contains(this.__main_obj)) CEnhancedObject.htObjectNames.Add(this.__main_obj,"__main_obj") ; 
+        this.__main_obj = new Door.Object(false) ; htControls.Add("__main_obj",this.__main_obj) ; if (!CEnhancedObject.htObjectNames.Contains(this.__main_obj)) CEnhancedObject.htObjectNames.Add(this.__main_obj,"__main_obj") ; 
         this.__main_obj.FromControl((Control)CEnhancedObject.GetControlStringOrRef("main","txtToPhone"));
         this.__main_obj.SetProperty("MaxLength","15");
         this.__main_obj.FromControl((Control)CEnhancedObject.GetControlStringOrRef("main","txtFromPhone"));
@@ -67,9 +67,9 @@ namespace Dbasic {
         this.__update_lbllastversion.Text = "Последняя версия: "+var__update_newversion;
         this.__update_lblsize.Text = "Размер: "+Math.Round((var__update_size==""?0:Double.Parse(var__update_size, cul))/1024,2).ToString(cul)+" кб.";
         this.__update_mainmenu.NewMainMenu();
-        this.__update_menuitemleft.NewMenuItem("Отмена",Boolean.Parse("true".ToLower(cul)),Boolean.Parse("false".ToLower(cul)),Boolean.Parse("false".ToLower(cul)),Boolean.Parse("true".ToLower(cul)));
+        this.__update_menuitemleft.NewMenuItem("Отмена",true,false,false,true);
         this.__update_mainmenu.AddMenuItem(this.__update_menuitemleft.ControlRef);
-        this.__update_menuitemright.NewMenuItem("Установить",Boolean.Parse("true".ToLower(cul)),Boolean.Parse("false".ToLower(cul)),Boolean.Parse("false".ToLower(cul)),Boolean.Parse("true".ToLower(cul)));
+        this.__update_menuitemright.NewMenuItem("Установить",true,false,false,true);
         this.__update_mainmenu.AddMenuItem(this.__update_menuitemright.ControlRef);
         this.__update_mainmenu.AddMainMenu((Form)CEnhancedObject.GetControlStringOrRef("main","Update.FormUpdate"));
         return "";
@@ -108,15 +108,13 @@ namespace Dbasic {
     private string __main_getdescbycode(string var_status) {
       string var__main_result = "";
       string var__main_line = "";
-      string var__main_readedline = "";
       try {
         htStreams.Add("_main_c",new CStreamReader(System.IO.Path.Combine(this.b4pdir,"codes.txt"),System.Text.Encoding.UTF8));
         var__main_result = ((System.IO.StreamReader)htStreams["_main_c"]).ReadLine();
         var__main_line = ((var__main_result == null) ? "@eof@" : var__main_result);
         this.var__main_mess = var__main_line.Split(":".ToCharArray());
-        while ((!CompareEqual((((string[])this.var__main_mess)[0]==null?"":((string[])this.var__main_mess)[0]),var_status)).ToString(cul).ToLower(cul).ToLower(cul)=="true") {
-          var__main_readedline = ((System.IO.StreamReader)htStreams["_main_c"]).ReadLine();
-          var__main_result = var__main_readedline;
+        while (!CompareEqual((((string[])this.var__main_mess)[0]==null?"":((string[])this.var__main_mess)[0]),var_status)) {
+          var__main_result = ((System.IO.StreamReader)htStreams["_main_c"]).ReadLine();
           var__main_line = ((var__main_result == null) ? "@eof@" : var__main_result);
           if (LCompareEqual(var__main_line,"@eof@")) {
             if (htStreams.Contains("_main_c")) {
@@ -145,11 +143,11 @@ namespace Dbasic {
         this.__settings_formsettings.show();
         if (LCompareEqual(this.var__main_vga,"1")) {
           htControls.Remove("__settings_tbc") ;
-          this.__settings_tbc = new TabControl.TabControl(CEnhancedObject.GetControlStringOrRef("settings","FormSettings"),0,0,(int)System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width,(int)(System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height-52)) ; htControls.Add("__settings_tbc",this.__settings_tbc) ; if (!CEnhancedObject.htObjectNames.Contains(this.__settings_tbc)) CEnhancedObject.htObjectNames.Add(this.__settings_tbc,"__settings_tbc") ; 
+          this.__settings_tbc = new TabControl.TabControl(CEnhancedObject.GetControlStringOrRef("settings","FormSettings"),0,0,System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width,System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height-52) ; htControls.Add("__settings_tbc",this.__settings_tbc) ; if (!CEnhancedObject.htObjectNames.Contains(this.__settings_tbc)) CEnhancedObject.htObjectNames.Add(this.__settings_tbc,"__settings_tbc") ; 
         }
         else {
           htControls.Remove("__settings_tbc") ;
-          this.__settings_tbc = new TabControl.TabControl(CEnhancedObject.GetControlStringOrRef("settings","FormSettings"),0,-50,(int)System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width,(int)(System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height-52)) ; htControls.Add("__settings_tbc",this.__settings_tbc) ; if (!CEnhancedObject.htObjectNames.Contains(this.__settings_tbc)) CEnhancedObject.htObjectNames.Add(this.__settings_tbc,"__settings_tbc") ; 
+          this.__settings_tbc = new TabControl.TabControl(CEnhancedObject.GetControlStringOrRef("settings","FormSettings"),0,-50,System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width,System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height-52) ; htControls.Add("__settings_tbc",this.__settings_tbc) ; if (!CEnhancedObject.htObjectNames.Contains(this.__settings_tbc)) CEnhancedObject.htObjectNames.Add(this.__settings_tbc,"__settings_tbc") ; 
         }
         this.__settings_tbc.BringToFront();
         this.__settings_tbc.AddTabPage("Авторизация");
@@ -174,7 +172,7 @@ namespace Dbasic {
     }
     private string __settings_defaultsettings() {
       try {
-        Cursor.Current = (Boolean.Parse("true".ToLower(cul))?Cursors.WaitCursor:Cursors.Default);
+        Cursor.Current = Cursors.WaitCursor;
         htControls.Remove("__xml_wtr") ;
         this.__xml_wtr = new XML.XMLWriter() ; htControls.Add("__xml_wtr",this.__xml_wtr) ; if (!CEnhancedObject.htObjectNames.Contains(this.__xml_wtr)) CEnhancedObject.htObjectNames.Add(this.__xml_wtr,"__xml_wtr") ; 
         this.__xml_wtr.Open(this.b4pdir+"\\settings.xml");
@@ -191,7 +189,7 @@ namespace Dbasic {
         this.__xml_wtr.WriteEndElement();
         this.__xml_wtr.Close();
         this.__settings_loadsettings("false");
-        Cursor.Current = (Boolean.Parse("false".ToLower(cul))?Cursors.WaitCursor:Cursors.Default);
+        Cursor.Current = Cursors.Default;
         return "";
       }
       catch (System.Exception err) {
@@ -235,7 +233,7 @@ namespace Dbasic {
       string var__core_string = "";
       try {
         if (LCompareEqual(this.var__core_id,"")||LCompareEqual(this.var__core_password,"")) {
-          System.Windows.Forms.MessageBox.Show("Укажите в настройках ваш ID и пароль.","",System.Windows.Forms.MessageBoxButtons.OK,System.Windows.Forms.MessageBoxIcon.Question,System.Windows.Forms.MessageBoxDefaultButton.Button1).ToString(cul);
+          System.Windows.Forms.MessageBox.Show("Укажите в настройках ваш ID и пароль.","",System.Windows.Forms.MessageBoxButtons.OK,System.Windows.Forms.MessageBoxIcon.Question,System.Windows.Forms.MessageBoxDefaultButton.Button1);
           return "";
         }
         this.var__core_posturl = this.var__main_server_info;
@@ -315,7 +313,7 @@ namespace Dbasic {
       Dbasic.EnhancedControls.CEnhancedLabel __status_text = null;
       Dbasic.EnhancedControls.CEnhancedTimer __status_timer = null;
       try {
-        if (this.err__status_show>0&&this.err__status_show==1) {
+        if (this.err__status_show==1) {
           this.err__status_show = 0;
         }
         else 
@@ -350,14 +348,14 @@ namespace Dbasic {
           htControls.Remove(__status_timer.name) ;htControls.Add(__status_timer.name, __status_timer) ;
           __status_timer.AddEvents();
           ((Dbasic.EnhancedControls.CEnhancedTimer)this.htControls["_"+Dbasic.Other.FixRuntimeControlName("StatusTimer","status").ToLower(cul)]).Interval = 500;
-          ((Dbasic.EnhancedControls.CEnhancedTimer)this.htControls["_"+Dbasic.Other.FixRuntimeControlName("StatusTimer","status").ToLower(cul)]).Enabled = Boolean.Parse("true".ToLower(cul));
-          ((Control)(Dbasic.EnhancedControls.CEnhancedPanel)this.htControls["_"+Dbasic.Other.FixRuntimeControlName("StatusPanel","status").ToLower(cul)]).BackColor = System.Drawing.Color.FromArgb((int)(((Control)(Dbasic.EnhancedControls.CEnhancedLabel)this.htControls["_"+Dbasic.Other.FixRuntimeControlName("StatusText","status").ToLower(cul)]).BackColor.ToArgb()));
-          ((Control)(Dbasic.EnhancedControls.CEnhancedPanel)this.htControls["_"+Dbasic.Other.FixRuntimeControlName("StatusPanel","status").ToLower(cul)]).BringToFront();
-          ((Control)(Dbasic.EnhancedControls.CEnhancedLabel)this.htControls["_"+Dbasic.Other.FixRuntimeControlName("StatusText","status").ToLower(cul)]).Font = new System.Drawing.Font(((Control)(Dbasic.EnhancedControls.CEnhancedLabel)this.htControls["_"+Dbasic.Other.FixRuntimeControlName("StatusText","status").ToLower(cul)]).Font.Name,9F,((Control)(Dbasic.EnhancedControls.CEnhancedLabel)this.htControls["_"+Dbasic.Other.FixRuntimeControlName("StatusText","status").ToLower(cul)]).Font.Style);
+          ((Dbasic.EnhancedControls.CEnhancedTimer)this.htControls["_"+Dbasic.Other.FixRuntimeControlName("StatusTimer","status").ToLower(cul)]).Enabled = true;
+          ((Dbasic.EnhancedControls.CEnhancedPanel)this.htControls["_"+Dbasic.Other.FixRuntimeControlName("StatusPanel","status").ToLower(cul)]).BackColor = System.Drawing.Color.FromArgb(((Dbasic.EnhancedControls.CEnhancedLabel)this.htControls["_"+Dbasic.Other.FixRuntimeControlName("StatusText","status").ToLower(cul)]).BackColor.ToArgb());
+          ((Dbasic.EnhancedControls.CEnhancedPanel)this.htControls["_"+Dbasic.Other.FixRuntimeControlName("StatusPanel","status").ToLower(cul)]).BringToFront();
+          ((Dbasic.EnhancedControls.CEnhancedLabel)this.htControls["_"+Dbasic.Other.FixRuntimeControlName("StatusText","status").ToLower(cul)]).Font = new System.Drawing.Font(((Dbasic.EnhancedControls.CEnhancedLabel)this.htControls["_"+Dbasic.Other.FixRuntimeControlName("StatusText","status").ToLower(cul)]).Font.Name,9F,((Dbasic.EnhancedControls.CEnhancedLabel)this.htControls["_"+Dbasic.Other.FixRuntimeControlName("StatusText","status").ToLower(cul)]).Font.Style);
           return "";
         }
-        ((Dbasic.EnhancedControls.CEnhancedTimer)this.htControls["_"+Dbasic.Other.FixRuntimeControlName("StatusTimer","status").ToLower(cul)]).Enabled = Boolean.Parse("true".ToLower(cul));
-        ((Control)(Dbasic.EnhancedControls.CEnhancedPanel)this.htControls["_"+Dbasic.Other.FixRuntimeControlName("StatusPanel","status").ToLower(cul)]).Visible = Boolean.Parse("true".ToLower(cul));
+        ((Dbasic.EnhancedControls.CEnhancedTimer)this.htControls["_"+Dbasic.Other.FixRuntimeControlName("StatusTimer","status").ToLower(cul)]).Enabled = true;
+        ((Dbasic.EnhancedControls.CEnhancedPanel)this.htControls["_"+Dbasic.Other.FixRuntimeControlName("StatusPanel","status").ToLower(cul)]).Visible = true;
         return "";
       }
       catch (System.Exception err) {
@@ -374,14 +372,14 @@ namespace Dbasic {
         htControls.Remove("__core_response") ;
         this.__core_response = new HTTP.WebResponse() ; htControls.Add("__core_response",this.__core_response) ; if (!CEnhancedObject.htObjectNames.Contains(this.__core_response)) CEnhancedObject.htObjectNames.Add(this.__core_response,"__core_response") ; 
         this.__core_response.Stream += new EventHandler(CEnhancedObject.HandleLibraryEvent) ;
-        if (this.__core_request.ResponseCode.ToString(cul)=="200") {
+        if (this.__core_request.ResponseCode==200) {
           this.__core_response.Value = this.__core_request.AsyncResponse;
           this.__core_response.GetAsyncString();
         }
         else {
           this.__status_close();
           this.__core_response.Close();
-          System.Windows.Forms.MessageBox.Show("Произошла ошибка:\r\n"+this.__core_request.ErrorMessage,"",System.Windows.Forms.MessageBoxButtons.OK,System.Windows.Forms.MessageBoxIcon.Question,System.Windows.Forms.MessageBoxDefaultButton.Button1).ToString(cul);
+          System.Windows.Forms.MessageBox.Show("Произошла ошибка:\r\n"+this.__core_request.ErrorMessage,"",System.Windows.Forms.MessageBoxButtons.OK,System.Windows.Forms.MessageBoxIcon.Question,System.Windows.Forms.MessageBoxDefaultButton.Button1);
         }
         return "";
       }
@@ -395,7 +393,7 @@ namespace Dbasic {
         htControls.Remove("__xml_xmlmatch") ;
         this.__xml_xmlmatch = new Regex.Match() ; htControls.Add("__xml_xmlmatch",this.__xml_xmlmatch) ; if (!CEnhancedObject.htObjectNames.Contains(this.__xml_xmlmatch)) CEnhancedObject.htObjectNames.Add(this.__xml_xmlmatch,"__xml_xmlmatch") ; 
         htControls.Remove("__xml_xmlregex") ;
-        this.__xml_xmlregex = new Regex.Regex("\\?>\\s<(.*?)>",Boolean.Parse("true".ToLower(cul)),Boolean.Parse("false".ToLower(cul))) ; htControls.Add("__xml_xmlregex",this.__xml_xmlregex) ; if (!CEnhancedObject.htObjectNames.Contains(this.__xml_xmlregex)) CEnhancedObject.htObjectNames.Add(this.__xml_xmlregex,"__xml_xmlregex") ; 
+        this.__xml_xmlregex = new Regex.Regex("\\?>\\s<(.*?)>",true,false) ; htControls.Add("__xml_xmlregex",this.__xml_xmlregex) ; if (!CEnhancedObject.htObjectNames.Contains(this.__xml_xmlregex)) CEnhancedObject.htObjectNames.Add(this.__xml_xmlregex,"__xml_xmlregex") ; 
         this.__xml_xmlmatch.Value = this.__xml_xmlregex.Match(var__xml_strxml);
         return this.__xml_xmlmatch.GetGroup(1);
       }
@@ -416,7 +414,7 @@ namespace Dbasic {
         this.__settings_savesettings();
         this.__xml_addxmlrecord(this.__main_txttophone.Text,this.__main_txtfromphone.Text,this.__main_txtmessage.Text,var__main_smsid,"403");
         var__main_alert = "Сообщение отправлено.\r\nНа вашем счете осталось "+var__main_answer+" кредита(ов)";
-        System.Windows.Forms.MessageBox.Show(var__main_alert,"Успешная отправка",System.Windows.Forms.MessageBoxButtons.OK,System.Windows.Forms.MessageBoxIcon.Information,System.Windows.Forms.MessageBoxDefaultButton.Button1).ToString(cul);
+        System.Windows.Forms.MessageBox.Show(var__main_alert,"Успешная отправка",System.Windows.Forms.MessageBoxButtons.OK,System.Windows.Forms.MessageBoxIcon.Information,System.Windows.Forms.MessageBoxDefaultButton.Button1);
         return "";
       }
       catch (System.Exception err) {
@@ -426,18 +424,18 @@ namespace Dbasic {
     }
     private string __update_updaterequest_response() {
       try {
-        if (this.__update_updaterequest.ResponseCode.ToString(cul)=="200") {
+        if (this.__update_updaterequest.ResponseCode==200) {
           this.__update_updateresponse.Value = this.__update_updaterequest.AsyncResponse;
           this.var__update_total = Math.Round(this.__update_updateresponse.ContentLength/1024.0,0).ToString(cul);
           this.__update_updateresponse.GetAsyncStream(this.b4pdir+"\\SMSPuller.cab");
-          this.__update_timer1.Enabled = Boolean.Parse("true".ToLower(cul));
+          this.__update_timer1.Enabled = true;
           this.var__update_cancel = "true";
         }
         else {
-          System.Windows.Forms.MessageBox.Show("Произошла ошибка: "+this.__update_updaterequest.ErrorMessage+"\r\nКод ошибки: "+this.__update_updaterequest.ResponseCode.ToString(cul),"",System.Windows.Forms.MessageBoxButtons.OK,System.Windows.Forms.MessageBoxIcon.Question,System.Windows.Forms.MessageBoxDefaultButton.Button1).ToString(cul);
+          System.Windows.Forms.MessageBox.Show("Произошла ошибка: "+this.__update_updaterequest.ErrorMessage+"\r\nКод ошибки: "+this.__update_updaterequest.ResponseCode.ToString(cul),"",System.Windows.Forms.MessageBoxButtons.OK,System.Windows.Forms.MessageBoxIcon.Question,System.Windows.Forms.MessageBoxDefaultButton.Button1);
         }
         this.__update_bar.Maximum = (int)(this.var__update_total==""?0:Double.Parse(this.var__update_total, cul));
-        Cursor.Current = (Boolean.Parse("false".ToLower(cul))?Cursors.WaitCursor:Cursors.Default);
+        Cursor.Current = Cursors.Default;
         return "";
       }
       catch (System.Exception err) {
@@ -447,8 +445,8 @@ namespace Dbasic {
     }
     private string __main_mnexit_click() {
       try {
-        if (this.__main_txtmessage.Text.Length.ToString(cul)!="0") {
-          if (((int)System.Windows.Forms.MessageBox.Show("При выходе из программы сообщение не будет сохранено!\r\nДействительно выйти?","Подтверждение",System.Windows.Forms.MessageBoxButtons.YesNo,System.Windows.Forms.MessageBoxIcon.Question,System.Windows.Forms.MessageBoxDefaultButton.Button1)).ToString(cul)=="6") {
+        if (this.__main_txtmessage.Text.Length!=0) {
+          if (System.Windows.Forms.MessageBox.Show("При выходе из программы сообщение не будет сохранено!\r\nДействительно выйти?","Подтверждение",System.Windows.Forms.MessageBoxButtons.YesNo,System.Windows.Forms.MessageBoxIcon.Question,System.Windows.Forms.MessageBoxDefaultButton.Button1)==System.Windows.Forms.DialogResult.Yes) {
             if (this.mainForm!=null) this.mainForm.Close();
             else this.CloseProgram();
             return "";
