@@ -26,12 +26,10 @@ namespace Dbasic
 			string var__xml_mydate = "";
 			try
 			{
-				dateFormat = "dd.mm.yyyy".ToLower(cul).Replace("m", "M");
-				timeFormat = "HH:mm:ss".Replace("M", "m").Replace("S", "s").Replace("T", "t");
-				// Builds a timestamp such as "05.03.2024 14:07:09". The date pattern "dd.mm.yyyy"
-				// is lower-cased and then has every "m" turned into "M", giving "dd.MM.yyyy". The
-				// time pattern stays "HH:mm:ss".
-				var__xml_mydate = new DateTime(Convert.ToInt64(DateTime.Now.Ticks)).ToString(dateFormat, cul) + " " + new DateTime(Convert.ToInt64(DateTime.Now.Ticks)).ToString(timeFormat, cul);
+				dateFormat = "dd.MM.yyyy";
+				timeFormat = "HH:mm:ss";
+				// Builds a timestamp such as "05.03.2024 14:07:09".
+				var__xml_mydate = DateTime.Now.ToString(dateFormat, cul) + " " + DateTime.Now.ToString(timeFormat, cul);
 				// Values are concatenated between the tags as they are, without escaping.
 				var__xml_xmlrecord = "\r\n<sms>\r\n";
 				var__xml_xmlrecord = var__xml_xmlrecord + "<To>" + var__xml_tophone + "</To>\r\n";
@@ -92,7 +90,7 @@ namespace Dbasic
 				}
 				// A match here counts as invalid. The regex describes the characters that are not
 				// allowed.
-				if (Convert.ToBoolean("" +( __main_regexfromphone.IsMatch(__main_txtfromphone.Text)).ToString(cul).ToLower(cul).ToLower(cul)) == true)
+				if (__main_regexfromphone.IsMatch(__main_txtfromphone.Text))
 				{
 					var__main_errors = var__main_errors + "\""+ "От кого" + "\"" + ": недопустимые символы.\r\n";
 				}
@@ -131,7 +129,7 @@ namespace Dbasic
 						return "";
 					}
 				}
-				System.Windows.Forms.Cursor.Current = Convert.ToBoolean("true".ToLower(cul)) ? System.Windows.Forms.Cursors.WaitCursor : System.Windows.Forms.Cursors.Default;
+				System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
 				// From here on, any exception, including a missing or malformed settings.xml,
 				// takes the retry path and resets the settings to defaults.
 				skipTo = 1;
@@ -154,9 +152,9 @@ namespace Dbasic
 							// var__main_versionnum, otherwise defaults are applied. Reading still
 							// continues afterwards, so later elements can overwrite those
 							// defaults.
-							if (Convert.ToBoolean("" +( __xml_rdr.MoveToAttribute("version"))) == true)
+							if (__xml_rdr.MoveToAttribute("version"))
 							{
-								if (Convert.ToBoolean("" +( !RCompareEqual(__xml_rdr.Value, var__main_versionnum))) == true)
+								if (!RCompareEqual(__xml_rdr.Value, var__main_versionnum))
 								{
 									var__settings_s = "Файл настроек не предназначен для текущей версии программы.";
 									var__settings_s = var__settings_s + "Настройки будут сброшены к значениям по умолчанию.";
@@ -287,9 +285,9 @@ namespace Dbasic
 							var__settings_nodename = "0";
 						}
 					}
-				} while (__xml_rdr.Read().ToString(cul).ToLower(cul) != "false");
+				} while (__xml_rdr.Read());
 				__xml_rdr.Close();
-				System.Windows.Forms.Cursor.Current = Convert.ToBoolean("false".ToLower(cul)) ? System.Windows.Forms.Cursors.WaitCursor : System.Windows.Forms.Cursors.Default;
+				System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
 				return "";
 			}
 			catch (Exception e)
@@ -315,7 +313,7 @@ namespace Dbasic
 				var__core_posturl = var__main_server_register;
 				// __registration_validate returns an empty string when the data is valid. It runs
 				// a second time to build the message text.
-				if (Convert.ToBoolean("" +( (__registration_validate() == ""))) == false)
+				if (__registration_validate() != "")
 				{
 					return ((int)MessageBox.Show(__registration_validate(), "Проверьте данные!", MessageBoxButtons.OK, MessageBoxIcon.Stop, MessageBoxDefaultButton.Button1)).ToString(cul);
 				}
@@ -350,7 +348,7 @@ namespace Dbasic
 					CEnhancedObject.htObjectNames.Add(__main_b64, "__main_b64");
 				}
 				var__core_posturl = var__main_server_send;
-				if (Convert.ToBoolean("" +( (__main_validate() == ""))) == false)
+				if (__main_validate() != "")
 				{
 					return ((int)MessageBox.Show(__main_validate(), "Проверьте данные!", MessageBoxButtons.OK, MessageBoxIcon.Stop, MessageBoxDefaultButton.Button1)).ToString(cul);
 				}
@@ -363,31 +361,31 @@ namespace Dbasic
 				}
 				// A match on __main_regexmessage selects the codes 2 or 4, otherwise 1 or 3.
 				// Normal and flash each have one code per branch.
-				if (Convert.ToBoolean("" +( __main_regexmessage.IsMatch(__main_txtmessage.Text))) == true)
+				if (__main_regexmessage.IsMatch(__main_txtmessage.Text))
 				{
-					if (Convert.ToBoolean("" +( __main_rbformatnormal.Checked)) == true)
+					if (__main_rbformatnormal.Checked)
 					{
 						var__main_format = "2";
 					}
-					if (Convert.ToBoolean("" +( __main_rbformatflash.Checked)) == true)
+					if (__main_rbformatflash.Checked)
 					{
 						var__main_format = "4";
 					}
 				}
 				else
 				{
-					if (Convert.ToBoolean("" +( __main_rbformatnormal.Checked)) == true)
+					if (__main_rbformatnormal.Checked)
 					{
 						var__main_format = "1";
 					}
-					if (Convert.ToBoolean("" +( __main_rbformatflash.Checked)) == true)
+					if (__main_rbformatflash.Checked)
 					{
 						var__main_format = "3";
 					}
 				}
 				// Push format overrides any code chosen above with 5. If no option is checked, the
 				// format stays empty.
-				if (Convert.ToBoolean("" +( __main_rbformatwappush.Checked)) == true)
+				if (__main_rbformatwappush.Checked)
 				{
 					var__main_format = "5";
 				}
@@ -426,7 +424,7 @@ namespace Dbasic
 				// The tag name is inserted into the pattern unescaped. The \b stops "ID" from
 				// matching "<IDX>", and the lazy (.*?) takes the first closing tag. Only the first
 				// occurrence is returned.
-				__xml_xmlregex = new Regex.Regex("<" + var__xml_strtag + "\\b[^>]*>(.*?)</" + var__xml_strtag + ">", Convert.ToBoolean("true".ToLower(cul)), Convert.ToBoolean("false".ToLower(cul)));
+				__xml_xmlregex = new Regex.Regex("<" + var__xml_strtag + "\\b[^>]*>(.*?)</" + var__xml_strtag + ">", true, false);
 				htControls.Add("__xml_xmlregex", __xml_xmlregex);
 				if (!CEnhancedObject.htObjectNames.Contains(__xml_xmlregex))
 				{
@@ -454,7 +452,7 @@ namespace Dbasic
 					return "";
 				}
 				htControls.Remove("__choosecontact_cont");
-				__choosecontact_cont = new Door.Object(Convert.ToBoolean("false".ToLower(cul)));
+				__choosecontact_cont = new Door.Object(false);
 				htControls.Add("__choosecontact_cont", __choosecontact_cont);
 				if (!CEnhancedObject.htObjectNames.Contains(__choosecontact_cont))
 				{
@@ -527,7 +525,7 @@ namespace Dbasic
 				__journal_formjournal.show();
 				htControls.Remove("__journal_lv");
 				// The list fills the screen width, with the height reduced by 52 pixels.
-				__journal_lv = new Listview.Listview.Listview(CEnhancedObject.GetControlStringOrRef("journal", "FormJournal"), 0, 0, (int)System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width, (int)(System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height - 52));
+				__journal_lv = new Listview.Listview.Listview(CEnhancedObject.GetControlStringOrRef("journal", "FormJournal"), 0, 0, System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width, System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height - 52);
 				htControls.Add("__journal_lv", __journal_lv);
 				if (!CEnhancedObject.htObjectNames.Contains(__journal_lv))
 				{
@@ -540,11 +538,11 @@ namespace Dbasic
 				{
 					CEnhancedObject.htObjectNames.Add(__journal_coltype, "__journal_coltype");
 				}
-				__journal_lv.AddColumn("Получатель", 100, 1, Convert.ToBoolean("true".ToLower(cul)), (int)__journal_coltype.NText);
-				__journal_lv.AddColumn("Отправитель", 100, 1, Convert.ToBoolean("true".ToLower(cul)), (int)__journal_coltype.NText);
-				__journal_lv.AddColumn("Сообщение", 60, 1, Convert.ToBoolean("true".ToLower(cul)), (int)__journal_coltype.NText);
-				__journal_lv.AddColumn("Дата", 70, 1, Convert.ToBoolean("true".ToLower(cul)), (int)__journal_coltype.cDateTime);
-				__journal_lv.FullRowSelect = Convert.ToBoolean("true".ToLower(cul));
+				__journal_lv.AddColumn("Получатель", 100, 1, true, (int)__journal_coltype.NText);
+				__journal_lv.AddColumn("Отправитель", 100, 1, true, (int)__journal_coltype.NText);
+				__journal_lv.AddColumn("Сообщение", 60, 1, true, (int)__journal_coltype.NText);
+				__journal_lv.AddColumn("Дата", 70, 1, true, (int)__journal_coltype.cDateTime);
+				__journal_lv.FullRowSelect = true;
 				htControls.Remove("__journal_fgimagelist");
 				__journal_fgimagelist = new draleVik.draleVik.fgImageList();
 				htControls.Add("__journal_fgimagelist", __journal_fgimagelist);
@@ -572,7 +570,7 @@ namespace Dbasic
 		{
 			try
 			{
-				return "<?xml version=" + Convert.ToString('"'.ToString(cul)) + "1.0" + Convert.ToString('"'.ToString(cul)) + " encoding=" + Convert.ToString('"'.ToString(cul)) + "utf-8" + Convert.ToString('"'.ToString(cul)) + "?>";
+				return "<?xml version=\"1.0\" encoding=\"utf-8\"?>";
 			}
 			catch (Exception e)
 			{
@@ -587,7 +585,7 @@ namespace Dbasic
 			{
 				__registration_formregister.show();
 				htControls.Remove("__registration_regexemail");
-				__registration_regexemail = new Regex.Regex("^[\\w-\\.]+@([\\w-]+\\.)+[\\w-]{2,4}$", Convert.ToBoolean("true".ToLower(cul)), Convert.ToBoolean("false".ToLower(cul)));
+				__registration_regexemail = new Regex.Regex("^[\\w-\\.]+@([\\w-]+\\.)+[\\w-]{2,4}$", true, false);
 				htControls.Add("__registration_regexemail", __registration_regexemail);
 				if (!CEnhancedObject.htObjectNames.Contains(__registration_regexemail))
 				{
@@ -596,7 +594,7 @@ namespace Dbasic
 				htControls.Remove("__registration_regexpassword");
 				// Passwords are 4 to 20 letters or digits. This matches the MaxLength of 20 set on
 				// txtPass below.
-				__registration_regexpassword = new Regex.Regex("^[a-z0-9]{4,20}$", Convert.ToBoolean("true".ToLower(cul)), Convert.ToBoolean("false".ToLower(cul)));
+				__registration_regexpassword = new Regex.Regex("^[a-z0-9]{4,20}$", true, false);
 				htControls.Add("__registration_regexpassword", __registration_regexpassword);
 				if (!CEnhancedObject.htObjectNames.Contains(__registration_regexpassword))
 				{
@@ -624,7 +622,7 @@ namespace Dbasic
 				// Second entry after a failure. The catch block sets err__core_post to 1 and calls
 				// this method again. It then skips the request, shows the connection error and
 				// closes the status screen.
-				if (err__core_post > 0 && err__core_post == 1)
+				if (err__core_post == 1)
 				{
 					err__core_post = 0;
 				}
@@ -655,11 +653,11 @@ namespace Dbasic
 						{
 							// An empty proxy port becomes 0. A non-numeric port throws inside
 							// double.Parse and takes the connection error path.
-							__core_request.SetProxy(var__core_proxyhost, (int)(var__core_proxyport == "" ? 0 : double.Parse(var__core_proxyport, cul)), Convert.ToBoolean("false".ToLower(cul)));
+							__core_request.SetProxy(var__core_proxyhost, (int)(var__core_proxyport == "" ? 0 : double.Parse(var__core_proxyport, cul)), false);
 						}
 						else
 						{
-							__core_request.SetProxy2(var__core_proxyhost, (int)(var__core_proxyport == "" ? 0 : double.Parse(var__core_proxyport, cul)), Convert.ToBoolean("false".ToLower(cul)), var__core_proxylogin, var__core_proxypassword);
+							__core_request.SetProxy2(var__core_proxyhost, (int)(var__core_proxyport == "" ? 0 : double.Parse(var__core_proxyport, cul)), false, var__core_proxylogin, var__core_proxypassword);
 						}
 					}
 					__core_request.UserAgent = "SMSPuller " + var__main_versionnum;
@@ -677,7 +675,7 @@ namespace Dbasic
 					// the string length.
 					__core_request.ContentLength = ((Array)var__core_buffer).GetLength(0);
 					htControls.Remove("__core_stream");
-					__core_stream = new BinaryFile.BinaryFile(__core_request.GetStream(), Convert.ToBoolean("true".ToLower(cul)));
+					__core_stream = new BinaryFile.BinaryFile(__core_request.GetStream(), true);
 					htControls.Add("__core_stream", __core_stream);
 					if (!CEnhancedObject.htObjectNames.Contains(__core_stream))
 					{
