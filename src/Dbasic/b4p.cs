@@ -265,12 +265,12 @@ public partial class b4p
         if ( LCompareEqual(s , "105" ) )
         {
             res = "Вы были успешно зарегистрированы.\r\nНа указанный Email было выслано письмо с вашим ID.";
-            MessageBox.Show( res , "Успешная регистрация" , MessageBoxButtons.OK , MessageBoxIcon.Information , MessageBoxDefaultButton.Button1 ).ToString( cul );
+            MessageBox.Show( res , "Успешная регистрация" , MessageBoxButtons.OK , MessageBoxIcon.Information , MessageBoxDefaultButton.Button1 );
             __registration_formregister.close( );
         }
         else
         {
-            MessageBox.Show( __main_getdescbycode( s ) , "Ошибка" , MessageBoxButtons.OK , MessageBoxIcon.Error , MessageBoxDefaultButton.Button1 ).ToString( cul );
+            MessageBox.Show( __main_getdescbycode( s ) , "Ошибка" , MessageBoxButtons.OK , MessageBoxIcon.Error , MessageBoxDefaultButton.Button1 );
         }
         return "";
     }
@@ -360,7 +360,7 @@ public partial class b4p
         // The length is kept as a culture-invariant string and parsed back below. An empty string
         // would count as 0.
         a = __main_txtmessage.Text.Length.ToString( cul );
-        if ( __main_regexmessage.IsMatch( __main_txtmessage.Text ).ToString( cul ).ToLower( cul ) .ToLower( cul ) == "true" )
+        if ( __main_regexmessage.IsMatch( __main_txtmessage.Text ) )
         {
             // The characters typed are shown against the capacity of the parts in use, at 70
             // characters per part when the pattern matches. Dividing by 70.1 keeps an exact
@@ -430,7 +430,7 @@ public partial class b4p
             __settings_txtproxyhost.Text = var__core_proxyhost;
             // An empty port is read as 0. A fractional value is truncated toward zero by the int
             // cast.
-            __settings_txtproxyport.Value = (decimal)(int)( (var__core_proxyport == "" ? 0d : double.Parse( var__core_proxyport ,cul ))) ;
+            __settings_txtproxyport.Value = (int)( (var__core_proxyport == "" ? 0d : double.Parse( var__core_proxyport ,cul ))) ;
             __settings_txtproxylogin.Text = var__core_proxylogin;
             __settings_txtproxypassword.Text = var__core_proxypassword;
             // The proxy checkbox handler is called after the fields are filled so that it acts on
