@@ -78,7 +78,7 @@ this.htSubs.Add("__main_registrationtree", new del0(this.__main_registrationtree
             // All colours use alpha 255, which makes them fully opaque. 220,220,220 is the grey
             // shared by every form and panel here except the white registration and settings
             // pages.
-            this.__update_formupdate.BackColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 220, 220, 220)));
+            this.__update_formupdate.BackColor = System.Drawing.Color.FromArgb(255, 220, 220, 220);
             this.__update_formupdate.graphics.FillRectangle(new System.Drawing.SolidBrush(this.__update_formupdate.BackColor), 0, 0, this.__update_formupdate.Width, this.__update_formupdate.Height);
             this.__update_formupdate.AddEvents(); 
             // Each control is registered in htControls under the same string as its name property.
@@ -99,13 +99,13 @@ this.htSubs.Add("__main_registrationtree", new del0(this.__main_registrationtree
             this.__update_lbllastversion.Width = 195;
             this.__update_lbllastversion.Height = 20;
             this.__update_lbllastversion.Text = "Последняя версия: Неизвестно";
-            this.__update_lbllastversion.BackColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 220, 220, 220)));
-            this.__update_lbllastversion.ForeColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 0, 0, 0)));
+            this.__update_lbllastversion.BackColor = System.Drawing.Color.FromArgb(255, 220, 220, 220);
+            this.__update_lbllastversion.ForeColor = System.Drawing.Color.FromArgb(255, 0, 0, 0);
             this.__update_lbllastversion.Enabled = true;
             this.__update_lbllastversion.Visible = true;
             // Only the font size is replaced, with 9 points. The name and style are taken from the
             // control's current font, so a theme font is kept.
-            this.__update_lbllastversion.Font = new System.Drawing.Font(this.__update_lbllastversion.Font.Name, ((float)(9)), this.__update_lbllastversion.Font.Style);
+            this.__update_lbllastversion.Font = new System.Drawing.Font(this.__update_lbllastversion.Font.Name, 9F, this.__update_lbllastversion.Font.Style);
             this.__update_formupdate.Controls.Add(this.__update_lbllastversion); 
             this.htControls.Add("__update_lbllastversion", this.__update_lbllastversion); 
             this.__update_lblsize = new Dbasic.EnhancedControls.CEnhancedLabel(this);
@@ -115,11 +115,11 @@ this.htSubs.Add("__main_registrationtree", new del0(this.__main_registrationtree
             this.__update_lblsize.Width = 130;
             this.__update_lblsize.Height = 20;
             this.__update_lblsize.Text = "Размер: Неизвестно";
-            this.__update_lblsize.BackColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 220, 220, 220)));
-            this.__update_lblsize.ForeColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 0, 0, 0)));
+            this.__update_lblsize.BackColor = System.Drawing.Color.FromArgb(255, 220, 220, 220);
+            this.__update_lblsize.ForeColor = System.Drawing.Color.FromArgb(255, 0, 0, 0);
             this.__update_lblsize.Enabled = true;
             this.__update_lblsize.Visible = true;
-            this.__update_lblsize.Font = new System.Drawing.Font(this.__update_lblsize.Font.Name, ((float)(9)), this.__update_lblsize.Font.Style);
+            this.__update_lblsize.Font = new System.Drawing.Font(this.__update_lblsize.Font.Name, 9F, this.__update_lblsize.Font.Style);
             this.__update_formupdate.Controls.Add(this.__update_lblsize); 
             this.htControls.Add("__update_lblsize", this.__update_lblsize); 
             this.__update_txtwhatsnew = new Dbasic.EnhancedControls.CEnhancedTextBox(this);
@@ -129,11 +129,11 @@ this.htSubs.Add("__main_registrationtree", new del0(this.__main_registrationtree
             this.__update_txtwhatsnew.Width = 230;
             this.__update_txtwhatsnew.Height = 175;
             this.__update_txtwhatsnew.Text = "";
-            this.__update_txtwhatsnew.BackColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 255, 255, 255)));
-            this.__update_txtwhatsnew.ForeColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 0, 0, 0)));
+            this.__update_txtwhatsnew.BackColor = System.Drawing.Color.FromArgb(255, 255, 255, 255);
+            this.__update_txtwhatsnew.ForeColor = System.Drawing.Color.FromArgb(255, 0, 0, 0);
             this.__update_txtwhatsnew.Enabled = true;
             this.__update_txtwhatsnew.Visible = true;
-            this.__update_txtwhatsnew.Font = new System.Drawing.Font(this.__update_txtwhatsnew.Font.Name, ((float)(9)), this.__update_txtwhatsnew.Font.Style);
+            this.__update_txtwhatsnew.Font = new System.Drawing.Font(this.__update_txtwhatsnew.Font.Name, 9F, this.__update_txtwhatsnew.Font.Style);
             // multiline is set after the font and before AddEvents, while the single-line fields
             // set it to false the same way.
             this.__update_txtwhatsnew.multiline = true;
@@ -147,11 +147,11 @@ this.htSubs.Add("__main_registrationtree", new del0(this.__main_registrationtree
             this.__update_lblversion.Width = 195;
             this.__update_lblversion.Height = 20;
             this.__update_lblversion.Text = "Ваша версия: Неизвестно";
-            this.__update_lblversion.BackColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 220, 220, 220)));
-            this.__update_lblversion.ForeColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 0, 0, 0)));
+            this.__update_lblversion.BackColor = System.Drawing.Color.FromArgb(255, 220, 220, 220);
+            this.__update_lblversion.ForeColor = System.Drawing.Color.FromArgb(255, 0, 0, 0);
             this.__update_lblversion.Enabled = true;
             this.__update_lblversion.Visible = true;
-            this.__update_lblversion.Font = new System.Drawing.Font(this.__update_lblversion.Font.Name, ((float)(9)), this.__update_lblversion.Font.Style);
+            this.__update_lblversion.Font = new System.Drawing.Font(this.__update_lblversion.Font.Name, 9F, this.__update_lblversion.Font.Style);
             this.__update_formupdate.Controls.Add(this.__update_lblversion); 
             this.htControls.Add("__update_lblversion", this.__update_lblversion); 
             // The cover panel is added after the labels and text box of this form. Later additions
@@ -163,7 +163,7 @@ this.htSubs.Add("__main_registrationtree", new del0(this.__main_registrationtree
             this.__update_panelcover4.Top = 0;
             this.__update_panelcover4.Width = 240;
             this.__update_panelcover4.Height = 250;
-            this.__update_panelcover4.BackColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 220, 220, 220)));
+            this.__update_panelcover4.BackColor = System.Drawing.Color.FromArgb(255, 220, 220, 220);
             this.__update_panelcover4.Enabled = true;
             this.__update_panelcover4.Visible = true;
             this.__update_panelcover4.AddEvents();
@@ -189,16 +189,16 @@ this.htSubs.Add("__main_registrationtree", new del0(this.__main_registrationtree
             this.__journal_formjournal = new Dbasic.EnhancedControls.CEnhancedForm(this);
             this.__journal_formjournal.name = "__journal_formjournal";
             this.__journal_formjournal.Text = "Журнал";
-            this.__journal_formjournal.BackColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 220, 220, 220)));
+            this.__journal_formjournal.BackColor = System.Drawing.Color.FromArgb(255, 220, 220, 220);
             this.__journal_formjournal.graphics.FillRectangle(new System.Drawing.SolidBrush(this.__journal_formjournal.BackColor), 0, 0, this.__journal_formjournal.Width, this.__journal_formjournal.Height);
             this.__journal_formjournal.AddEvents(); 
             this.htControls.Add("__journal_formjournal", this.__journal_formjournal); 
             // The order of these three bitmaps is fixed: processing at index 0, sent at 1 and
             // failed at 2. Code that picks a journal icon by index depends on this order.
             this.__journal_statuslist = new System.Collections.ArrayList();
-            this.__journal_statuslist.Add((System.Drawing.Bitmap)this.Other.GetBitmapFromResource("b4p.processing.png"));
-            this.__journal_statuslist.Add((System.Drawing.Bitmap)this.Other.GetBitmapFromResource("b4p.sent.png"));
-            this.__journal_statuslist.Add((System.Drawing.Bitmap)this.Other.GetBitmapFromResource("b4p.failed.png")); 
+            this.__journal_statuslist.Add(this.Other.GetBitmapFromResource("b4p.processing.png"));
+            this.__journal_statuslist.Add(this.Other.GetBitmapFromResource("b4p.sent.png"));
+            this.__journal_statuslist.Add(this.Other.GetBitmapFromResource("b4p.failed.png")); 
             // The image lists are registered in htControls beside the controls, so they can be
             // reached by key like any widget.
             this.htControls.Add("__journal_statuslist", this.__journal_statuslist); 
@@ -245,7 +245,7 @@ this.htSubs.Add("__main_registrationtree", new del0(this.__main_registrationtree
             this.__main_formsend = new Dbasic.EnhancedControls.CEnhancedForm(this);
             this.__main_formsend.name = "__main_formsend";
             this.__main_formsend.Text = "SMSPuller";
-            this.__main_formsend.BackColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 220, 220, 220)));
+            this.__main_formsend.BackColor = System.Drawing.Color.FromArgb(255, 220, 220, 220);
             this.__main_formsend.graphics.FillRectangle(new System.Drawing.SolidBrush(this.__main_formsend.BackColor), 0, 0, this.__main_formsend.Width, this.__main_formsend.Height);
             this.__main_formsend.AddEvents(); 
             this.htControls.Add("__main_formsend", this.__main_formsend); 
@@ -253,16 +253,16 @@ this.htSubs.Add("__main_registrationtree", new del0(this.__main_registrationtree
             // the odd index after it (mail 0/1, pencil 2/3, money 4/5, add 6/7, icon 8/9).
             // Inserting or reordering an entry shifts every pair after it.
             this.__main_imagelist = new System.Collections.ArrayList();
-            this.__main_imagelist.Add((System.Drawing.Bitmap)this.Other.GetBitmapFromResource("b4p.mail_QVGA.png"));
-            this.__main_imagelist.Add((System.Drawing.Bitmap)this.Other.GetBitmapFromResource("b4p.mail_VGA.png"));
-            this.__main_imagelist.Add((System.Drawing.Bitmap)this.Other.GetBitmapFromResource("b4p.pencil_QVGA.png"));
-            this.__main_imagelist.Add((System.Drawing.Bitmap)this.Other.GetBitmapFromResource("b4p.pencil_VGA.png"));
-            this.__main_imagelist.Add((System.Drawing.Bitmap)this.Other.GetBitmapFromResource("b4p.money_QVGA.png"));
-            this.__main_imagelist.Add((System.Drawing.Bitmap)this.Other.GetBitmapFromResource("b4p.money_VGA.png"));
-            this.__main_imagelist.Add((System.Drawing.Bitmap)this.Other.GetBitmapFromResource("b4p.add_QVGA.png"));
-            this.__main_imagelist.Add((System.Drawing.Bitmap)this.Other.GetBitmapFromResource("b4p.add_VGA.png"));
-            this.__main_imagelist.Add((System.Drawing.Bitmap)this.Other.GetBitmapFromResource("b4p.icon_QVGA.png"));
-            this.__main_imagelist.Add((System.Drawing.Bitmap)this.Other.GetBitmapFromResource("b4p.icon_VGA.png")); 
+            this.__main_imagelist.Add(this.Other.GetBitmapFromResource("b4p.mail_QVGA.png"));
+            this.__main_imagelist.Add(this.Other.GetBitmapFromResource("b4p.mail_VGA.png"));
+            this.__main_imagelist.Add(this.Other.GetBitmapFromResource("b4p.pencil_QVGA.png"));
+            this.__main_imagelist.Add(this.Other.GetBitmapFromResource("b4p.pencil_VGA.png"));
+            this.__main_imagelist.Add(this.Other.GetBitmapFromResource("b4p.money_QVGA.png"));
+            this.__main_imagelist.Add(this.Other.GetBitmapFromResource("b4p.money_VGA.png"));
+            this.__main_imagelist.Add(this.Other.GetBitmapFromResource("b4p.add_QVGA.png"));
+            this.__main_imagelist.Add(this.Other.GetBitmapFromResource("b4p.add_VGA.png"));
+            this.__main_imagelist.Add(this.Other.GetBitmapFromResource("b4p.icon_QVGA.png"));
+            this.__main_imagelist.Add(this.Other.GetBitmapFromResource("b4p.icon_VGA.png")); 
             this.htControls.Add("__main_imagelist", this.__main_imagelist); 
             // The contact button sits at Left 217, just right of the recipient box, which ends at
             // 60+155=215. Widening that box past 155 would overlap the button.
@@ -273,15 +273,15 @@ this.htSubs.Add("__main_registrationtree", new del0(this.__main_registrationtree
             this.__main_btncontact.Width = 16;
             this.__main_btncontact.Height = 16;
             this.__main_btncontact.Text = "";
-            this.__main_btncontact.BackColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 212, 208, 200)));
-            this.__main_btncontact.ForeColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 0, 0, 0)));
+            this.__main_btncontact.BackColor = System.Drawing.Color.FromArgb(255, 212, 208, 200);
+            this.__main_btncontact.ForeColor = System.Drawing.Color.FromArgb(255, 0, 0, 0);
             // The contact button stretches its image into 16x16, while the credits button centres
             // it. An image of a different size will scale only here.
             this.__main_btncontact.imageMode = "cStretchImage";
             this.__main_btncontact.Transparent = false;
             this.__main_btncontact.Enabled = true;
             this.__main_btncontact.Visible = true;
-            this.__main_btncontact.Font = new System.Drawing.Font(this.__main_btncontact.Font.Name, ((float)(9)), this.__main_btncontact.Font.Style);
+            this.__main_btncontact.Font = new System.Drawing.Font(this.__main_btncontact.Font.Name, 9F, this.__main_btncontact.Font.Style);
             this.__main_btncontact.AddEvents();
             this.__main_formsend.Controls.Add(this.__main_btncontact); 
             this.htControls.Add("__main_btncontact", this.__main_btncontact); 
@@ -293,7 +293,7 @@ this.htSubs.Add("__main_registrationtree", new del0(this.__main_registrationtree
             this.__main_panelformat.Top = 225;
             this.__main_panelformat.Width = 230;
             this.__main_panelformat.Height = 20;
-            this.__main_panelformat.BackColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 220, 220, 220)));
+            this.__main_panelformat.BackColor = System.Drawing.Color.FromArgb(255, 220, 220, 220);
             this.__main_panelformat.Enabled = true;
             this.__main_panelformat.Visible = true;
             this.__main_panelformat.AddEvents();
@@ -309,12 +309,12 @@ this.htSubs.Add("__main_registrationtree", new del0(this.__main_registrationtree
             this.__main_rbformatwappush.Width = 80;
             this.__main_rbformatwappush.Height = 20;
             this.__main_rbformatwappush.Text = "WapPush";
-            this.__main_rbformatwappush.BackColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 220, 220, 220)));
-            this.__main_rbformatwappush.ForeColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 0, 0, 0)));
+            this.__main_rbformatwappush.BackColor = System.Drawing.Color.FromArgb(255, 220, 220, 220);
+            this.__main_rbformatwappush.ForeColor = System.Drawing.Color.FromArgb(255, 0, 0, 0);
             this.__main_rbformatwappush.Enabled = true;
             this.__main_rbformatwappush.Visible = true;
             this.__main_rbformatwappush.Checked = false;
-            this.__main_rbformatwappush.Font = new System.Drawing.Font(this.__main_rbformatwappush.Font.Name, ((float)(9)), this.__main_rbformatwappush.Font.Style);
+            this.__main_rbformatwappush.Font = new System.Drawing.Font(this.__main_rbformatwappush.Font.Name, 9F, this.__main_rbformatwappush.Font.Style);
             this.__main_rbformatwappush.AddEvents();
             this.__main_panelformat.Controls.Add(this.__main_rbformatwappush); 
             this.htControls.Add("__main_rbformatwappush", this.__main_rbformatwappush); 
@@ -325,12 +325,12 @@ this.htSubs.Add("__main_registrationtree", new del0(this.__main_registrationtree
             this.__main_rbformatflash.Width = 60;
             this.__main_rbformatflash.Height = 20;
             this.__main_rbformatflash.Text = "Flash";
-            this.__main_rbformatflash.BackColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 220, 220, 220)));
-            this.__main_rbformatflash.ForeColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 0, 0, 0)));
+            this.__main_rbformatflash.BackColor = System.Drawing.Color.FromArgb(255, 220, 220, 220);
+            this.__main_rbformatflash.ForeColor = System.Drawing.Color.FromArgb(255, 0, 0, 0);
             this.__main_rbformatflash.Enabled = true;
             this.__main_rbformatflash.Visible = true;
             this.__main_rbformatflash.Checked = false;
-            this.__main_rbformatflash.Font = new System.Drawing.Font(this.__main_rbformatflash.Font.Name, ((float)(9)), this.__main_rbformatflash.Font.Style);
+            this.__main_rbformatflash.Font = new System.Drawing.Font(this.__main_rbformatflash.Font.Name, 9F, this.__main_rbformatflash.Font.Style);
             this.__main_rbformatflash.AddEvents();
             this.__main_panelformat.Controls.Add(this.__main_rbformatflash); 
             this.htControls.Add("__main_rbformatflash", this.__main_rbformatflash); 
@@ -341,14 +341,14 @@ this.htSubs.Add("__main_registrationtree", new del0(this.__main_registrationtree
             this.__main_rbformatnormal.Width = 80;
             this.__main_rbformatnormal.Height = 20;
             this.__main_rbformatnormal.Text = "Обычное";
-            this.__main_rbformatnormal.BackColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 220, 220, 220)));
-            this.__main_rbformatnormal.ForeColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 0, 0, 0)));
+            this.__main_rbformatnormal.BackColor = System.Drawing.Color.FromArgb(255, 220, 220, 220);
+            this.__main_rbformatnormal.ForeColor = System.Drawing.Color.FromArgb(255, 0, 0, 0);
             this.__main_rbformatnormal.Enabled = true;
             this.__main_rbformatnormal.Visible = true;
             // This is the only radio button initialised as checked. If it were unchecked, no
             // format would be selected on first show.
             this.__main_rbformatnormal.Checked = true;
-            this.__main_rbformatnormal.Font = new System.Drawing.Font(this.__main_rbformatnormal.Font.Name, ((float)(9)), this.__main_rbformatnormal.Font.Style);
+            this.__main_rbformatnormal.Font = new System.Drawing.Font(this.__main_rbformatnormal.Font.Name, 9F, this.__main_rbformatnormal.Font.Style);
             this.__main_rbformatnormal.AddEvents();
             this.__main_panelformat.Controls.Add(this.__main_rbformatnormal); 
             this.htControls.Add("__main_rbformatnormal", this.__main_rbformatnormal); 
@@ -358,7 +358,7 @@ this.htSubs.Add("__main_registrationtree", new del0(this.__main_registrationtree
             this.__main_panelinfo.Top = 245;
             this.__main_panelinfo.Width = 230;
             this.__main_panelinfo.Height = 20;
-            this.__main_panelinfo.BackColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 220, 220, 220)));
+            this.__main_panelinfo.BackColor = System.Drawing.Color.FromArgb(255, 220, 220, 220);
             this.__main_panelinfo.Enabled = true;
             this.__main_panelinfo.Visible = true;
             this.__main_panelinfo.AddEvents();
@@ -373,7 +373,7 @@ this.htSubs.Add("__main_registrationtree", new del0(this.__main_registrationtree
             this.__main_imgmail.Top = 3;
             this.__main_imgmail.Width = 16;
             this.__main_imgmail.Height = 16;
-            this.__main_imgmail.BackColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 245, 245, 220)));
+            this.__main_imgmail.BackColor = System.Drawing.Color.FromArgb(255, 245, 245, 220);
             this.__main_imgmail.Enabled = true;
             this.__main_imgmail.Visible = true;
             this.__main_imgmail.MyImageMode = "cCenterImage";
@@ -386,7 +386,7 @@ this.htSubs.Add("__main_registrationtree", new del0(this.__main_registrationtree
             this.__main_imgpencil.Top = 2;
             this.__main_imgpencil.Width = 16;
             this.__main_imgpencil.Height = 16;
-            this.__main_imgpencil.BackColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 245, 245, 220)));
+            this.__main_imgpencil.BackColor = System.Drawing.Color.FromArgb(255, 245, 245, 220);
             this.__main_imgpencil.Enabled = true;
             this.__main_imgpencil.Visible = true;
             this.__main_imgpencil.MyImageMode = "cCenterImage";
@@ -400,13 +400,13 @@ this.htSubs.Add("__main_registrationtree", new del0(this.__main_registrationtree
             this.__main_btngetcredits.Width = 16;
             this.__main_btngetcredits.Height = 16;
             this.__main_btngetcredits.Text = "";
-            this.__main_btngetcredits.BackColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 212, 208, 200)));
-            this.__main_btngetcredits.ForeColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 0, 0, 0)));
+            this.__main_btngetcredits.BackColor = System.Drawing.Color.FromArgb(255, 212, 208, 200);
+            this.__main_btngetcredits.ForeColor = System.Drawing.Color.FromArgb(255, 0, 0, 0);
             this.__main_btngetcredits.imageMode = "cCenterImage";
             this.__main_btngetcredits.Transparent = false;
             this.__main_btngetcredits.Enabled = true;
             this.__main_btngetcredits.Visible = true;
-            this.__main_btngetcredits.Font = new System.Drawing.Font(this.__main_btngetcredits.Font.Name, ((float)(9)), this.__main_btngetcredits.Font.Style);
+            this.__main_btngetcredits.Font = new System.Drawing.Font(this.__main_btngetcredits.Font.Name, 9F, this.__main_btngetcredits.Font.Style);
             this.__main_btngetcredits.AddEvents();
             this.__main_panelinfo.Controls.Add(this.__main_btngetcredits); 
             this.htControls.Add("__main_btngetcredits", this.__main_btngetcredits); 
@@ -420,13 +420,13 @@ this.htSubs.Add("__main_registrationtree", new del0(this.__main_registrationtree
             this.__main_lblcreditscounter.Height = 16;
             // The credit balance shows 0 until a credit request returns.
             this.__main_lblcreditscounter.Text = "0";
-            this.__main_lblcreditscounter.BackColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 220, 220, 220)));
-            this.__main_lblcreditscounter.ForeColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 0, 0, 0)));
+            this.__main_lblcreditscounter.BackColor = System.Drawing.Color.FromArgb(255, 220, 220, 220);
+            this.__main_lblcreditscounter.ForeColor = System.Drawing.Color.FromArgb(255, 0, 0, 0);
             this.__main_lblcreditscounter.Enabled = true;
             this.__main_lblcreditscounter.Visible = true;
             // The counter labels in the info strip use 8 points, smaller than the 9 used
             // elsewhere, to fit the 16-pixel-high strip.
-            this.__main_lblcreditscounter.Font = new System.Drawing.Font(this.__main_lblcreditscounter.Font.Name, ((float)(8)), this.__main_lblcreditscounter.Font.Style);
+            this.__main_lblcreditscounter.Font = new System.Drawing.Font(this.__main_lblcreditscounter.Font.Name, 8F, this.__main_lblcreditscounter.Font.Style);
             this.__main_panelinfo.Controls.Add(this.__main_lblcreditscounter); 
             this.htControls.Add("__main_lblcreditscounter", this.__main_lblcreditscounter); 
             this.__main_lblmessagescounter = new Dbasic.EnhancedControls.CEnhancedLabel(this);
@@ -437,11 +437,11 @@ this.htSubs.Add("__main_registrationtree", new del0(this.__main_registrationtree
             this.__main_lblmessagescounter.Height = 16;
             // This is the starting part counter text, shown until the text handler updates it.
             this.__main_lblmessagescounter.Text = "1/9";
-            this.__main_lblmessagescounter.BackColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 220, 220, 220)));
-            this.__main_lblmessagescounter.ForeColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 0, 0, 0)));
+            this.__main_lblmessagescounter.BackColor = System.Drawing.Color.FromArgb(255, 220, 220, 220);
+            this.__main_lblmessagescounter.ForeColor = System.Drawing.Color.FromArgb(255, 0, 0, 0);
             this.__main_lblmessagescounter.Enabled = true;
             this.__main_lblmessagescounter.Visible = true;
-            this.__main_lblmessagescounter.Font = new System.Drawing.Font(this.__main_lblmessagescounter.Font.Name, ((float)(8)), this.__main_lblmessagescounter.Font.Style);
+            this.__main_lblmessagescounter.Font = new System.Drawing.Font(this.__main_lblmessagescounter.Font.Name, 8F, this.__main_lblmessagescounter.Font.Style);
             this.__main_panelinfo.Controls.Add(this.__main_lblmessagescounter); 
             this.htControls.Add("__main_lblmessagescounter", this.__main_lblmessagescounter); 
             this.__main_lblwordscounter = new Dbasic.EnhancedControls.CEnhancedLabel(this);
@@ -453,11 +453,11 @@ this.htSubs.Add("__main_registrationtree", new del0(this.__main_registrationtree
             // This is the starting text shown until the counter is first recalculated. It reads as
             // an empty message against a 160-character limit.
             this.__main_lblwordscounter.Text = "0/160";
-            this.__main_lblwordscounter.BackColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 220, 220, 220)));
-            this.__main_lblwordscounter.ForeColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 0, 0, 0)));
+            this.__main_lblwordscounter.BackColor = System.Drawing.Color.FromArgb(255, 220, 220, 220);
+            this.__main_lblwordscounter.ForeColor = System.Drawing.Color.FromArgb(255, 0, 0, 0);
             this.__main_lblwordscounter.Enabled = true;
             this.__main_lblwordscounter.Visible = true;
-            this.__main_lblwordscounter.Font = new System.Drawing.Font(this.__main_lblwordscounter.Font.Name, ((float)(8)), this.__main_lblwordscounter.Font.Style);
+            this.__main_lblwordscounter.Font = new System.Drawing.Font(this.__main_lblwordscounter.Font.Name, 8F, this.__main_lblwordscounter.Font.Style);
             this.__main_panelinfo.Controls.Add(this.__main_lblwordscounter); 
             this.htControls.Add("__main_lblwordscounter", this.__main_lblwordscounter); 
             // The message box spans Top 55 to 225, where the format strip begins, and the info
@@ -470,11 +470,11 @@ this.htSubs.Add("__main_registrationtree", new del0(this.__main_registrationtree
             this.__main_txtmessage.Width = 230;
             this.__main_txtmessage.Height = 170;
             this.__main_txtmessage.Text = "";
-            this.__main_txtmessage.BackColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 255, 255, 255)));
-            this.__main_txtmessage.ForeColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 0, 0, 0)));
+            this.__main_txtmessage.BackColor = System.Drawing.Color.FromArgb(255, 255, 255, 255);
+            this.__main_txtmessage.ForeColor = System.Drawing.Color.FromArgb(255, 0, 0, 0);
             this.__main_txtmessage.Enabled = true;
             this.__main_txtmessage.Visible = true;
-            this.__main_txtmessage.Font = new System.Drawing.Font(this.__main_txtmessage.Font.Name, ((float)(9)), this.__main_txtmessage.Font.Style);
+            this.__main_txtmessage.Font = new System.Drawing.Font(this.__main_txtmessage.Font.Name, 9F, this.__main_txtmessage.Font.Style);
             this.__main_txtmessage.multiline = true;
             this.__main_txtmessage.AddEvents();
             this.__main_formsend.Controls.Add(this.__main_txtmessage); 
@@ -486,11 +486,11 @@ this.htSubs.Add("__main_registrationtree", new del0(this.__main_registrationtree
             this.__main_txtfromphone.Width = 175;
             this.__main_txtfromphone.Height = 22;
             this.__main_txtfromphone.Text = "";
-            this.__main_txtfromphone.BackColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 255, 255, 255)));
-            this.__main_txtfromphone.ForeColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 0, 0, 0)));
+            this.__main_txtfromphone.BackColor = System.Drawing.Color.FromArgb(255, 255, 255, 255);
+            this.__main_txtfromphone.ForeColor = System.Drawing.Color.FromArgb(255, 0, 0, 0);
             this.__main_txtfromphone.Enabled = true;
             this.__main_txtfromphone.Visible = true;
-            this.__main_txtfromphone.Font = new System.Drawing.Font(this.__main_txtfromphone.Font.Name, ((float)(9)), this.__main_txtfromphone.Font.Style);
+            this.__main_txtfromphone.Font = new System.Drawing.Font(this.__main_txtfromphone.Font.Name, 9F, this.__main_txtfromphone.Font.Style);
             this.__main_txtfromphone.multiline = false;
             this.__main_txtfromphone.AddEvents();
             this.__main_formsend.Controls.Add(this.__main_txtfromphone); 
@@ -502,11 +502,11 @@ this.htSubs.Add("__main_registrationtree", new del0(this.__main_registrationtree
             this.__main_label2.Width = 55;
             this.__main_label2.Height = 20;
             this.__main_label2.Text = "От кого:";
-            this.__main_label2.BackColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 220, 220, 220)));
-            this.__main_label2.ForeColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 0, 0, 0)));
+            this.__main_label2.BackColor = System.Drawing.Color.FromArgb(255, 220, 220, 220);
+            this.__main_label2.ForeColor = System.Drawing.Color.FromArgb(255, 0, 0, 0);
             this.__main_label2.Enabled = true;
             this.__main_label2.Visible = true;
-            this.__main_label2.Font = new System.Drawing.Font(this.__main_label2.Font.Name, ((float)(9)), this.__main_label2.Font.Style);
+            this.__main_label2.Font = new System.Drawing.Font(this.__main_label2.Font.Name, 9F, this.__main_label2.Font.Style);
             this.__main_formsend.Controls.Add(this.__main_label2); 
             this.htControls.Add("__main_label2", this.__main_label2); 
             this.__main_label1 = new Dbasic.EnhancedControls.CEnhancedLabel(this);
@@ -516,11 +516,11 @@ this.htSubs.Add("__main_registrationtree", new del0(this.__main_registrationtree
             this.__main_label1.Width = 40;
             this.__main_label1.Height = 20;
             this.__main_label1.Text = "Кому:";
-            this.__main_label1.BackColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 220, 220, 220)));
-            this.__main_label1.ForeColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 0, 0, 0)));
+            this.__main_label1.BackColor = System.Drawing.Color.FromArgb(255, 220, 220, 220);
+            this.__main_label1.ForeColor = System.Drawing.Color.FromArgb(255, 0, 0, 0);
             this.__main_label1.Enabled = true;
             this.__main_label1.Visible = true;
-            this.__main_label1.Font = new System.Drawing.Font(this.__main_label1.Font.Name, ((float)(9)), this.__main_label1.Font.Style);
+            this.__main_label1.Font = new System.Drawing.Font(this.__main_label1.Font.Name, 9F, this.__main_label1.Font.Style);
             this.__main_formsend.Controls.Add(this.__main_label1); 
             this.htControls.Add("__main_label1", this.__main_label1); 
             this.__main_txttophone = new Dbasic.EnhancedControls.CEnhancedTextBox(this);
@@ -530,11 +530,11 @@ this.htSubs.Add("__main_registrationtree", new del0(this.__main_registrationtree
             this.__main_txttophone.Width = 155;
             this.__main_txttophone.Height = 22;
             this.__main_txttophone.Text = "";
-            this.__main_txttophone.BackColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 255, 255, 255)));
-            this.__main_txttophone.ForeColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 0, 0, 0)));
+            this.__main_txttophone.BackColor = System.Drawing.Color.FromArgb(255, 255, 255, 255);
+            this.__main_txttophone.ForeColor = System.Drawing.Color.FromArgb(255, 0, 0, 0);
             this.__main_txttophone.Enabled = true;
             this.__main_txttophone.Visible = true;
-            this.__main_txttophone.Font = new System.Drawing.Font(this.__main_txttophone.Font.Name, ((float)(9)), this.__main_txttophone.Font.Style);
+            this.__main_txttophone.Font = new System.Drawing.Font(this.__main_txttophone.Font.Name, 9F, this.__main_txttophone.Font.Style);
             this.__main_txttophone.multiline = false;
             this.__main_txttophone.AddEvents();
             this.__main_formsend.Controls.Add(this.__main_txttophone); 
@@ -548,7 +548,7 @@ this.htSubs.Add("__main_registrationtree", new del0(this.__main_registrationtree
             this.__main_panelcover1.Top = 0;
             this.__main_panelcover1.Width = 235;
             this.__main_panelcover1.Height = 265;
-            this.__main_panelcover1.BackColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 220, 220, 220)));
+            this.__main_panelcover1.BackColor = System.Drawing.Color.FromArgb(255, 220, 220, 220);
             this.__main_panelcover1.Enabled = true;
             this.__main_panelcover1.Visible = true;
             this.__main_panelcover1.AddEvents();
@@ -627,7 +627,7 @@ this.htSubs.Add("__main_registrationtree", new del0(this.__main_registrationtree
             this.__registration_formregister = new Dbasic.EnhancedControls.CEnhancedForm(this);
             this.__registration_formregister.name = "__registration_formregister";
             this.__registration_formregister.Text = "Регистрация";
-            this.__registration_formregister.BackColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 255, 255, 255)));
+            this.__registration_formregister.BackColor = System.Drawing.Color.FromArgb(255, 255, 255, 255);
             this.__registration_formregister.graphics.FillRectangle(new System.Drawing.SolidBrush(this.__registration_formregister.BackColor), 0, 0, this.__registration_formregister.Width, this.__registration_formregister.Height);
             this.__registration_formregister.AddEvents(); 
             this.htControls.Add("__registration_formregister", this.__registration_formregister); 
@@ -640,11 +640,11 @@ this.htSubs.Add("__main_registrationtree", new del0(this.__main_registrationtree
             // The hint states a 4 to 20 character Latin letters and digits rule. Any check of the
             // password should agree with this text.
             this.__registration_label8.Text = "* Пароль должен состоять из букв латинского алфавита и/или цифр, 4 - 20 символов.";
-            this.__registration_label8.BackColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 255, 255, 255)));
-            this.__registration_label8.ForeColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 0, 0, 0)));
+            this.__registration_label8.BackColor = System.Drawing.Color.FromArgb(255, 255, 255, 255);
+            this.__registration_label8.ForeColor = System.Drawing.Color.FromArgb(255, 0, 0, 0);
             this.__registration_label8.Enabled = true;
             this.__registration_label8.Visible = true;
-            this.__registration_label8.Font = new System.Drawing.Font(this.__registration_label8.Font.Name, ((float)(9)), this.__registration_label8.Font.Style);
+            this.__registration_label8.Font = new System.Drawing.Font(this.__registration_label8.Font.Name, 9F, this.__registration_label8.Font.Style);
             this.__registration_formregister.Controls.Add(this.__registration_label8); 
             this.htControls.Add("__registration_label8", this.__registration_label8); 
             this.__registration_label7 = new Dbasic.EnhancedControls.CEnhancedLabel(this);
@@ -654,11 +654,11 @@ this.htSubs.Add("__main_registrationtree", new del0(this.__main_registrationtree
             this.__registration_label7.Width = 165;
             this.__registration_label7.Height = 50;
             this.__registration_label7.Text = "* На этот Email будет отправлено письмо с уникальным ID.";
-            this.__registration_label7.BackColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 255, 255, 255)));
-            this.__registration_label7.ForeColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 0, 0, 0)));
+            this.__registration_label7.BackColor = System.Drawing.Color.FromArgb(255, 255, 255, 255);
+            this.__registration_label7.ForeColor = System.Drawing.Color.FromArgb(255, 0, 0, 0);
             this.__registration_label7.Enabled = true;
             this.__registration_label7.Visible = true;
-            this.__registration_label7.Font = new System.Drawing.Font(this.__registration_label7.Font.Name, ((float)(9)), this.__registration_label7.Font.Style);
+            this.__registration_label7.Font = new System.Drawing.Font(this.__registration_label7.Font.Name, 9F, this.__registration_label7.Font.Style);
             this.__registration_formregister.Controls.Add(this.__registration_label7); 
             this.htControls.Add("__registration_label7", this.__registration_label7); 
             this.__registration_label6 = new Dbasic.EnhancedControls.CEnhancedLabel(this);
@@ -668,11 +668,11 @@ this.htSubs.Add("__main_registrationtree", new del0(this.__main_registrationtree
             this.__registration_label6.Width = 55;
             this.__registration_label6.Height = 20;
             this.__registration_label6.Text = "Пароль:";
-            this.__registration_label6.BackColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 255, 255, 255)));
-            this.__registration_label6.ForeColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 0, 0, 0)));
+            this.__registration_label6.BackColor = System.Drawing.Color.FromArgb(255, 255, 255, 255);
+            this.__registration_label6.ForeColor = System.Drawing.Color.FromArgb(255, 0, 0, 0);
             this.__registration_label6.Enabled = true;
             this.__registration_label6.Visible = true;
-            this.__registration_label6.Font = new System.Drawing.Font(this.__registration_label6.Font.Name, ((float)(9)), this.__registration_label6.Font.Style);
+            this.__registration_label6.Font = new System.Drawing.Font(this.__registration_label6.Font.Name, 9F, this.__registration_label6.Font.Style);
             this.__registration_formregister.Controls.Add(this.__registration_label6); 
             this.htControls.Add("__registration_label6", this.__registration_label6); 
             this.__registration_label4 = new Dbasic.EnhancedControls.CEnhancedLabel(this);
@@ -682,11 +682,11 @@ this.htSubs.Add("__main_registrationtree", new del0(this.__main_registrationtree
             this.__registration_label4.Width = 40;
             this.__registration_label4.Height = 20;
             this.__registration_label4.Text = "Email:";
-            this.__registration_label4.BackColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 255, 255, 255)));
-            this.__registration_label4.ForeColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 0, 0, 0)));
+            this.__registration_label4.BackColor = System.Drawing.Color.FromArgb(255, 255, 255, 255);
+            this.__registration_label4.ForeColor = System.Drawing.Color.FromArgb(255, 0, 0, 0);
             this.__registration_label4.Enabled = true;
             this.__registration_label4.Visible = true;
-            this.__registration_label4.Font = new System.Drawing.Font(this.__registration_label4.Font.Name, ((float)(9)), this.__registration_label4.Font.Style);
+            this.__registration_label4.Font = new System.Drawing.Font(this.__registration_label4.Font.Name, 9F, this.__registration_label4.Font.Style);
             this.__registration_formregister.Controls.Add(this.__registration_label4); 
             this.htControls.Add("__registration_label4", this.__registration_label4); 
             this.__registration_txtpass = new Dbasic.EnhancedControls.CEnhancedTextBox(this);
@@ -696,11 +696,11 @@ this.htSubs.Add("__main_registrationtree", new del0(this.__main_registrationtree
             this.__registration_txtpass.Width = 165;
             this.__registration_txtpass.Height = 22;
             this.__registration_txtpass.Text = "";
-            this.__registration_txtpass.BackColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 255, 255, 255)));
-            this.__registration_txtpass.ForeColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 0, 0, 0)));
+            this.__registration_txtpass.BackColor = System.Drawing.Color.FromArgb(255, 255, 255, 255);
+            this.__registration_txtpass.ForeColor = System.Drawing.Color.FromArgb(255, 0, 0, 0);
             this.__registration_txtpass.Enabled = true;
             this.__registration_txtpass.Visible = true;
-            this.__registration_txtpass.Font = new System.Drawing.Font(this.__registration_txtpass.Font.Name, ((float)(9)), this.__registration_txtpass.Font.Style);
+            this.__registration_txtpass.Font = new System.Drawing.Font(this.__registration_txtpass.Font.Name, 9F, this.__registration_txtpass.Font.Style);
             this.__registration_txtpass.multiline = false;
             this.__registration_txtpass.AddEvents();
             this.__registration_formregister.Controls.Add(this.__registration_txtpass); 
@@ -712,11 +712,11 @@ this.htSubs.Add("__main_registrationtree", new del0(this.__main_registrationtree
             this.__registration_txtemail.Width = 165;
             this.__registration_txtemail.Height = 22;
             this.__registration_txtemail.Text = "";
-            this.__registration_txtemail.BackColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 255, 255, 255)));
-            this.__registration_txtemail.ForeColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 0, 0, 0)));
+            this.__registration_txtemail.BackColor = System.Drawing.Color.FromArgb(255, 255, 255, 255);
+            this.__registration_txtemail.ForeColor = System.Drawing.Color.FromArgb(255, 0, 0, 0);
             this.__registration_txtemail.Enabled = true;
             this.__registration_txtemail.Visible = true;
-            this.__registration_txtemail.Font = new System.Drawing.Font(this.__registration_txtemail.Font.Name, ((float)(9)), this.__registration_txtemail.Font.Style);
+            this.__registration_txtemail.Font = new System.Drawing.Font(this.__registration_txtemail.Font.Name, 9F, this.__registration_txtemail.Font.Style);
             this.__registration_txtemail.multiline = false;
             this.__registration_txtemail.AddEvents();
             this.__registration_formregister.Controls.Add(this.__registration_txtemail); 
@@ -729,7 +729,7 @@ this.htSubs.Add("__main_registrationtree", new del0(this.__main_registrationtree
             this.__registration_panelcover3.Top = 0;
             this.__registration_panelcover3.Width = 235;
             this.__registration_panelcover3.Height = 265;
-            this.__registration_panelcover3.BackColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 255, 255, 255)));
+            this.__registration_panelcover3.BackColor = System.Drawing.Color.FromArgb(255, 255, 255, 255);
             this.__registration_panelcover3.Enabled = true;
             this.__registration_panelcover3.Visible = true;
             this.__registration_panelcover3.AddEvents();
@@ -755,7 +755,7 @@ this.htSubs.Add("__main_registrationtree", new del0(this.__main_registrationtree
             this.__settings_formsettings = new Dbasic.EnhancedControls.CEnhancedForm(this);
             this.__settings_formsettings.name = "__settings_formsettings";
             this.__settings_formsettings.Text = "Настройки";
-            this.__settings_formsettings.BackColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 220, 220, 220)));
+            this.__settings_formsettings.BackColor = System.Drawing.Color.FromArgb(255, 220, 220, 220);
             this.__settings_formsettings.graphics.FillRectangle(new System.Drawing.SolidBrush(this.__settings_formsettings.BackColor), 0, 0, this.__settings_formsettings.Width, this.__settings_formsettings.Height);
             this.__settings_formsettings.AddEvents(); 
             this.htControls.Add("__settings_formsettings", this.__settings_formsettings); 
@@ -768,7 +768,7 @@ this.htSubs.Add("__main_registrationtree", new del0(this.__main_registrationtree
             this.__settings_panelauthorization.Top = 0;
             this.__settings_panelauthorization.Width = 240;
             this.__settings_panelauthorization.Height = 260;
-            this.__settings_panelauthorization.BackColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 255, 255, 255)));
+            this.__settings_panelauthorization.BackColor = System.Drawing.Color.FromArgb(255, 255, 255, 255);
             this.__settings_panelauthorization.Enabled = true;
             this.__settings_panelauthorization.Visible = true;
             this.__settings_panelauthorization.AddEvents();
@@ -781,11 +781,11 @@ this.htSubs.Add("__main_registrationtree", new del0(this.__main_registrationtree
             this.__settings_txtpass.Width = 170;
             this.__settings_txtpass.Height = 22;
             this.__settings_txtpass.Text = "";
-            this.__settings_txtpass.BackColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 255, 255, 255)));
-            this.__settings_txtpass.ForeColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 0, 0, 0)));
+            this.__settings_txtpass.BackColor = System.Drawing.Color.FromArgb(255, 255, 255, 255);
+            this.__settings_txtpass.ForeColor = System.Drawing.Color.FromArgb(255, 0, 0, 0);
             this.__settings_txtpass.Enabled = true;
             this.__settings_txtpass.Visible = true;
-            this.__settings_txtpass.Font = new System.Drawing.Font(this.__settings_txtpass.Font.Name, ((float)(9)), this.__settings_txtpass.Font.Style);
+            this.__settings_txtpass.Font = new System.Drawing.Font(this.__settings_txtpass.Font.Name, 9F, this.__settings_txtpass.Font.Style);
             this.__settings_txtpass.multiline = false;
             this.__settings_txtpass.AddEvents();
             this.__settings_panelauthorization.Controls.Add(this.__settings_txtpass); 
@@ -797,11 +797,11 @@ this.htSubs.Add("__main_registrationtree", new del0(this.__main_registrationtree
             this.__settings_txtid.Width = 170;
             this.__settings_txtid.Height = 22;
             this.__settings_txtid.Text = "";
-            this.__settings_txtid.BackColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 255, 255, 255)));
-            this.__settings_txtid.ForeColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 0, 0, 0)));
+            this.__settings_txtid.BackColor = System.Drawing.Color.FromArgb(255, 255, 255, 255);
+            this.__settings_txtid.ForeColor = System.Drawing.Color.FromArgb(255, 0, 0, 0);
             this.__settings_txtid.Enabled = true;
             this.__settings_txtid.Visible = true;
-            this.__settings_txtid.Font = new System.Drawing.Font(this.__settings_txtid.Font.Name, ((float)(9)), this.__settings_txtid.Font.Style);
+            this.__settings_txtid.Font = new System.Drawing.Font(this.__settings_txtid.Font.Name, 9F, this.__settings_txtid.Font.Style);
             this.__settings_txtid.multiline = false;
             this.__settings_txtid.AddEvents();
             this.__settings_panelauthorization.Controls.Add(this.__settings_txtid); 
@@ -813,11 +813,11 @@ this.htSubs.Add("__main_registrationtree", new del0(this.__main_registrationtree
             this.__settings_label1.Width = 25;
             this.__settings_label1.Height = 20;
             this.__settings_label1.Text = "ID:";
-            this.__settings_label1.BackColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 255, 255, 255)));
-            this.__settings_label1.ForeColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 0, 0, 0)));
+            this.__settings_label1.BackColor = System.Drawing.Color.FromArgb(255, 255, 255, 255);
+            this.__settings_label1.ForeColor = System.Drawing.Color.FromArgb(255, 0, 0, 0);
             this.__settings_label1.Enabled = true;
             this.__settings_label1.Visible = true;
-            this.__settings_label1.Font = new System.Drawing.Font(this.__settings_label1.Font.Name, ((float)(9)), this.__settings_label1.Font.Style);
+            this.__settings_label1.Font = new System.Drawing.Font(this.__settings_label1.Font.Name, 9F, this.__settings_label1.Font.Style);
             this.__settings_panelauthorization.Controls.Add(this.__settings_label1); 
             this.htControls.Add("__settings_label1", this.__settings_label1); 
             this.__settings_label2 = new Dbasic.EnhancedControls.CEnhancedLabel(this);
@@ -827,11 +827,11 @@ this.htSubs.Add("__main_registrationtree", new del0(this.__main_registrationtree
             this.__settings_label2.Width = 55;
             this.__settings_label2.Height = 20;
             this.__settings_label2.Text = "Пароль:";
-            this.__settings_label2.BackColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 255, 255, 255)));
-            this.__settings_label2.ForeColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 0, 0, 0)));
+            this.__settings_label2.BackColor = System.Drawing.Color.FromArgb(255, 255, 255, 255);
+            this.__settings_label2.ForeColor = System.Drawing.Color.FromArgb(255, 0, 0, 0);
             this.__settings_label2.Enabled = true;
             this.__settings_label2.Visible = true;
-            this.__settings_label2.Font = new System.Drawing.Font(this.__settings_label2.Font.Name, ((float)(9)), this.__settings_label2.Font.Style);
+            this.__settings_label2.Font = new System.Drawing.Font(this.__settings_label2.Font.Name, 9F, this.__settings_label2.Font.Style);
             this.__settings_panelauthorization.Controls.Add(this.__settings_label2); 
             this.htControls.Add("__settings_label2", this.__settings_label2); 
             this.__settings_panelabout = new Dbasic.EnhancedControls.CEnhancedPanel(this);
@@ -840,7 +840,7 @@ this.htSubs.Add("__main_registrationtree", new del0(this.__main_registrationtree
             this.__settings_panelabout.Top = 0;
             this.__settings_panelabout.Width = 240;
             this.__settings_panelabout.Height = 260;
-            this.__settings_panelabout.BackColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 255, 255, 255)));
+            this.__settings_panelabout.BackColor = System.Drawing.Color.FromArgb(255, 255, 255, 255);
             this.__settings_panelabout.Enabled = true;
             this.__settings_panelabout.Visible = true;
             this.__settings_panelabout.AddEvents();
@@ -852,7 +852,7 @@ this.htSubs.Add("__main_registrationtree", new del0(this.__main_registrationtree
             this.__settings_imgicon.Top = 25;
             this.__settings_imgicon.Width = 64;
             this.__settings_imgicon.Height = 64;
-            this.__settings_imgicon.BackColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 255, 255, 255)));
+            this.__settings_imgicon.BackColor = System.Drawing.Color.FromArgb(255, 255, 255, 255);
             this.__settings_imgicon.Enabled = true;
             this.__settings_imgicon.Visible = true;
             this.__settings_imgicon.MyImageMode = "cCenterImage";
@@ -866,11 +866,11 @@ this.htSubs.Add("__main_registrationtree", new del0(this.__main_registrationtree
             this.__settings_label6.Width = 130;
             this.__settings_label6.Height = 20;
             this.__settings_label6.Text = "http://renralor.example";
-            this.__settings_label6.BackColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 255, 255, 255)));
-            this.__settings_label6.ForeColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 0, 0, 255)));
+            this.__settings_label6.BackColor = System.Drawing.Color.FromArgb(255, 255, 255, 255);
+            this.__settings_label6.ForeColor = System.Drawing.Color.FromArgb(255, 0, 0, 255);
             this.__settings_label6.Enabled = true;
             this.__settings_label6.Visible = true;
-            this.__settings_label6.Font = new System.Drawing.Font(this.__settings_label6.Font.Name, ((float)(9)), this.__settings_label6.Font.Style);
+            this.__settings_label6.Font = new System.Drawing.Font(this.__settings_label6.Font.Name, 9F, this.__settings_label6.Font.Style);
             this.__settings_panelabout.Controls.Add(this.__settings_label6); 
             this.htControls.Add("__settings_label6", this.__settings_label6); 
             this.__settings_label5 = new Dbasic.EnhancedControls.CEnhancedLabel(this);
@@ -880,11 +880,11 @@ this.htSubs.Add("__main_registrationtree", new del0(this.__main_registrationtree
             this.__settings_label5.Width = 110;
             this.__settings_label5.Height = 20;
             this.__settings_label5.Text = "RenraLor";
-            this.__settings_label5.BackColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 255, 255, 255)));
-            this.__settings_label5.ForeColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 0, 128, 0)));
+            this.__settings_label5.BackColor = System.Drawing.Color.FromArgb(255, 255, 255, 255);
+            this.__settings_label5.ForeColor = System.Drawing.Color.FromArgb(255, 0, 128, 0);
             this.__settings_label5.Enabled = true;
             this.__settings_label5.Visible = true;
-            this.__settings_label5.Font = new System.Drawing.Font(this.__settings_label5.Font.Name, ((float)(9)), this.__settings_label5.Font.Style);
+            this.__settings_label5.Font = new System.Drawing.Font(this.__settings_label5.Font.Name, 9F, this.__settings_label5.Font.Style);
             this.__settings_panelabout.Controls.Add(this.__settings_label5); 
             this.htControls.Add("__settings_label5", this.__settings_label5); 
             this.__settings_label4 = new Dbasic.EnhancedControls.CEnhancedLabel(this);
@@ -894,11 +894,11 @@ this.htSubs.Add("__main_registrationtree", new del0(this.__main_registrationtree
             this.__settings_label4.Width = 125;
             this.__settings_label4.Height = 20;
             this.__settings_label4.Text = "Copyright © 2008-2009";
-            this.__settings_label4.BackColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 255, 255, 255)));
-            this.__settings_label4.ForeColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 0, 0, 0)));
+            this.__settings_label4.BackColor = System.Drawing.Color.FromArgb(255, 255, 255, 255);
+            this.__settings_label4.ForeColor = System.Drawing.Color.FromArgb(255, 0, 0, 0);
             this.__settings_label4.Enabled = true;
             this.__settings_label4.Visible = true;
-            this.__settings_label4.Font = new System.Drawing.Font(this.__settings_label4.Font.Name, ((float)(8)), this.__settings_label4.Font.Style);
+            this.__settings_label4.Font = new System.Drawing.Font(this.__settings_label4.Font.Name, 8F, this.__settings_label4.Font.Style);
             this.__settings_panelabout.Controls.Add(this.__settings_label4); 
             this.htControls.Add("__settings_label4", this.__settings_label4); 
             this.__settings_lblversioninfo = new Dbasic.EnhancedControls.CEnhancedLabel(this);
@@ -908,11 +908,11 @@ this.htSubs.Add("__main_registrationtree", new del0(this.__main_registrationtree
             this.__settings_lblversioninfo.Width = 95;
             this.__settings_lblversioninfo.Height = 20;
             this.__settings_lblversioninfo.Text = "SMSPuller";
-            this.__settings_lblversioninfo.BackColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 255, 255, 255)));
-            this.__settings_lblversioninfo.ForeColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 0, 0, 255)));
+            this.__settings_lblversioninfo.BackColor = System.Drawing.Color.FromArgb(255, 255, 255, 255);
+            this.__settings_lblversioninfo.ForeColor = System.Drawing.Color.FromArgb(255, 0, 0, 255);
             this.__settings_lblversioninfo.Enabled = true;
             this.__settings_lblversioninfo.Visible = true;
-            this.__settings_lblversioninfo.Font = new System.Drawing.Font(this.__settings_lblversioninfo.Font.Name, ((float)(9)), this.__settings_lblversioninfo.Font.Style);
+            this.__settings_lblversioninfo.Font = new System.Drawing.Font(this.__settings_lblversioninfo.Font.Name, 9F, this.__settings_lblversioninfo.Font.Style);
             this.__settings_panelabout.Controls.Add(this.__settings_lblversioninfo); 
             this.htControls.Add("__settings_lblversioninfo", this.__settings_lblversioninfo); 
             this.__settings_panelconnection = new Dbasic.EnhancedControls.CEnhancedPanel(this);
@@ -921,7 +921,7 @@ this.htSubs.Add("__main_registrationtree", new del0(this.__main_registrationtree
             this.__settings_panelconnection.Top = 0;
             this.__settings_panelconnection.Width = 240;
             this.__settings_panelconnection.Height = 260;
-            this.__settings_panelconnection.BackColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 255, 255, 255)));
+            this.__settings_panelconnection.BackColor = System.Drawing.Color.FromArgb(255, 255, 255, 255);
             this.__settings_panelconnection.Enabled = true;
             this.__settings_panelconnection.Visible = true;
             this.__settings_panelconnection.AddEvents();
@@ -938,7 +938,7 @@ this.htSubs.Add("__main_registrationtree", new del0(this.__main_registrationtree
             // control's default range.
             this.__settings_txtproxyport.Maximum = new decimal(99999999);
             this.__settings_txtproxyport.Value = new decimal(80);
-            this.__settings_txtproxyport.BackColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 255, 255, 255)));
+            this.__settings_txtproxyport.BackColor = System.Drawing.Color.FromArgb(255, 255, 255, 255);
             this.__settings_txtproxyport.Enabled = true;
             this.__settings_txtproxyport.Visible = true;
             this.__settings_txtproxyport.AddEvents();
@@ -951,11 +951,11 @@ this.htSubs.Add("__main_registrationtree", new del0(this.__main_registrationtree
             this.__settings_txtproxypassword.Width = 165;
             this.__settings_txtproxypassword.Height = 22;
             this.__settings_txtproxypassword.Text = "";
-            this.__settings_txtproxypassword.BackColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 255, 255, 255)));
-            this.__settings_txtproxypassword.ForeColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 0, 0, 0)));
+            this.__settings_txtproxypassword.BackColor = System.Drawing.Color.FromArgb(255, 255, 255, 255);
+            this.__settings_txtproxypassword.ForeColor = System.Drawing.Color.FromArgb(255, 0, 0, 0);
             this.__settings_txtproxypassword.Enabled = true;
             this.__settings_txtproxypassword.Visible = true;
-            this.__settings_txtproxypassword.Font = new System.Drawing.Font(this.__settings_txtproxypassword.Font.Name, ((float)(9)), this.__settings_txtproxypassword.Font.Style);
+            this.__settings_txtproxypassword.Font = new System.Drawing.Font(this.__settings_txtproxypassword.Font.Name, 9F, this.__settings_txtproxypassword.Font.Style);
             this.__settings_txtproxypassword.multiline = false;
             this.__settings_txtproxypassword.AddEvents();
             this.__settings_panelconnection.Controls.Add(this.__settings_txtproxypassword); 
@@ -967,11 +967,11 @@ this.htSubs.Add("__main_registrationtree", new del0(this.__main_registrationtree
             this.__settings_label8.Width = 55;
             this.__settings_label8.Height = 20;
             this.__settings_label8.Text = "Логин:";
-            this.__settings_label8.BackColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 255, 255, 255)));
-            this.__settings_label8.ForeColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 0, 0, 0)));
+            this.__settings_label8.BackColor = System.Drawing.Color.FromArgb(255, 255, 255, 255);
+            this.__settings_label8.ForeColor = System.Drawing.Color.FromArgb(255, 0, 0, 0);
             this.__settings_label8.Enabled = true;
             this.__settings_label8.Visible = true;
-            this.__settings_label8.Font = new System.Drawing.Font(this.__settings_label8.Font.Name, ((float)(9)), this.__settings_label8.Font.Style);
+            this.__settings_label8.Font = new System.Drawing.Font(this.__settings_label8.Font.Name, 9F, this.__settings_label8.Font.Style);
             this.__settings_panelconnection.Controls.Add(this.__settings_label8); 
             this.htControls.Add("__settings_label8", this.__settings_label8); 
             this.__settings_label9 = new Dbasic.EnhancedControls.CEnhancedLabel(this);
@@ -981,11 +981,11 @@ this.htSubs.Add("__main_registrationtree", new del0(this.__main_registrationtree
             this.__settings_label9.Width = 55;
             this.__settings_label9.Height = 20;
             this.__settings_label9.Text = "Пароль:";
-            this.__settings_label9.BackColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 255, 255, 255)));
-            this.__settings_label9.ForeColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 0, 0, 0)));
+            this.__settings_label9.BackColor = System.Drawing.Color.FromArgb(255, 255, 255, 255);
+            this.__settings_label9.ForeColor = System.Drawing.Color.FromArgb(255, 0, 0, 0);
             this.__settings_label9.Enabled = true;
             this.__settings_label9.Visible = true;
-            this.__settings_label9.Font = new System.Drawing.Font(this.__settings_label9.Font.Name, ((float)(9)), this.__settings_label9.Font.Style);
+            this.__settings_label9.Font = new System.Drawing.Font(this.__settings_label9.Font.Name, 9F, this.__settings_label9.Font.Style);
             this.__settings_panelconnection.Controls.Add(this.__settings_label9); 
             this.htControls.Add("__settings_label9", this.__settings_label9); 
             this.__settings_txtproxylogin = new Dbasic.EnhancedControls.CEnhancedTextBox(this);
@@ -995,11 +995,11 @@ this.htSubs.Add("__main_registrationtree", new del0(this.__main_registrationtree
             this.__settings_txtproxylogin.Width = 165;
             this.__settings_txtproxylogin.Height = 22;
             this.__settings_txtproxylogin.Text = "";
-            this.__settings_txtproxylogin.BackColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 255, 255, 255)));
-            this.__settings_txtproxylogin.ForeColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 0, 0, 0)));
+            this.__settings_txtproxylogin.BackColor = System.Drawing.Color.FromArgb(255, 255, 255, 255);
+            this.__settings_txtproxylogin.ForeColor = System.Drawing.Color.FromArgb(255, 0, 0, 0);
             this.__settings_txtproxylogin.Enabled = true;
             this.__settings_txtproxylogin.Visible = true;
-            this.__settings_txtproxylogin.Font = new System.Drawing.Font(this.__settings_txtproxylogin.Font.Name, ((float)(9)), this.__settings_txtproxylogin.Font.Style);
+            this.__settings_txtproxylogin.Font = new System.Drawing.Font(this.__settings_txtproxylogin.Font.Name, 9F, this.__settings_txtproxylogin.Font.Style);
             this.__settings_txtproxylogin.multiline = false;
             this.__settings_txtproxylogin.AddEvents();
             this.__settings_panelconnection.Controls.Add(this.__settings_txtproxylogin); 
@@ -1011,11 +1011,11 @@ this.htSubs.Add("__main_registrationtree", new del0(this.__main_registrationtree
             this.__settings_label7.Width = 55;
             this.__settings_label7.Height = 20;
             this.__settings_label7.Text = "Порт:";
-            this.__settings_label7.BackColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 255, 255, 255)));
-            this.__settings_label7.ForeColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 0, 0, 0)));
+            this.__settings_label7.BackColor = System.Drawing.Color.FromArgb(255, 255, 255, 255);
+            this.__settings_label7.ForeColor = System.Drawing.Color.FromArgb(255, 0, 0, 0);
             this.__settings_label7.Enabled = true;
             this.__settings_label7.Visible = true;
-            this.__settings_label7.Font = new System.Drawing.Font(this.__settings_label7.Font.Name, ((float)(9)), this.__settings_label7.Font.Style);
+            this.__settings_label7.Font = new System.Drawing.Font(this.__settings_label7.Font.Name, 9F, this.__settings_label7.Font.Style);
             this.__settings_panelconnection.Controls.Add(this.__settings_label7); 
             this.htControls.Add("__settings_label7", this.__settings_label7); 
             this.__settings_label3 = new Dbasic.EnhancedControls.CEnhancedLabel(this);
@@ -1025,11 +1025,11 @@ this.htSubs.Add("__main_registrationtree", new del0(this.__main_registrationtree
             this.__settings_label3.Width = 55;
             this.__settings_label3.Height = 20;
             this.__settings_label3.Text = "Сервер:";
-            this.__settings_label3.BackColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 255, 255, 255)));
-            this.__settings_label3.ForeColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 0, 0, 0)));
+            this.__settings_label3.BackColor = System.Drawing.Color.FromArgb(255, 255, 255, 255);
+            this.__settings_label3.ForeColor = System.Drawing.Color.FromArgb(255, 0, 0, 0);
             this.__settings_label3.Enabled = true;
             this.__settings_label3.Visible = true;
-            this.__settings_label3.Font = new System.Drawing.Font(this.__settings_label3.Font.Name, ((float)(9)), this.__settings_label3.Font.Style);
+            this.__settings_label3.Font = new System.Drawing.Font(this.__settings_label3.Font.Name, 9F, this.__settings_label3.Font.Style);
             this.__settings_panelconnection.Controls.Add(this.__settings_label3); 
             this.htControls.Add("__settings_label3", this.__settings_label3); 
             // The proxy checkbox starts unchecked, so on first show the proxy is off and the
@@ -1041,12 +1041,12 @@ this.htSubs.Add("__main_registrationtree", new del0(this.__main_registrationtree
             this.__settings_chkuseproxy.Width = 155;
             this.__settings_chkuseproxy.Height = 20;
             this.__settings_chkuseproxy.Text = "Использовать прокси";
-            this.__settings_chkuseproxy.BackColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 255, 255, 255)));
-            this.__settings_chkuseproxy.ForeColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 0, 0, 0)));
+            this.__settings_chkuseproxy.BackColor = System.Drawing.Color.FromArgb(255, 255, 255, 255);
+            this.__settings_chkuseproxy.ForeColor = System.Drawing.Color.FromArgb(255, 0, 0, 0);
             this.__settings_chkuseproxy.Enabled = true;
             this.__settings_chkuseproxy.Visible = true;
             this.__settings_chkuseproxy.Checked = false;
-            this.__settings_chkuseproxy.Font = new System.Drawing.Font(this.__settings_chkuseproxy.Font.Name, ((float)(9)), this.__settings_chkuseproxy.Font.Style);
+            this.__settings_chkuseproxy.Font = new System.Drawing.Font(this.__settings_chkuseproxy.Font.Name, 9F, this.__settings_chkuseproxy.Font.Style);
             this.__settings_chkuseproxy.AddEvents();
             this.__settings_panelconnection.Controls.Add(this.__settings_chkuseproxy); 
             this.htControls.Add("__settings_chkuseproxy", this.__settings_chkuseproxy); 
@@ -1057,11 +1057,11 @@ this.htSubs.Add("__main_registrationtree", new del0(this.__main_registrationtree
             this.__settings_txtproxyhost.Width = 165;
             this.__settings_txtproxyhost.Height = 22;
             this.__settings_txtproxyhost.Text = "";
-            this.__settings_txtproxyhost.BackColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 255, 255, 255)));
-            this.__settings_txtproxyhost.ForeColor = ((System.Drawing.Color)(System.Drawing.Color.FromArgb(255, 0, 0, 0)));
+            this.__settings_txtproxyhost.BackColor = System.Drawing.Color.FromArgb(255, 255, 255, 255);
+            this.__settings_txtproxyhost.ForeColor = System.Drawing.Color.FromArgb(255, 0, 0, 0);
             this.__settings_txtproxyhost.Enabled = true;
             this.__settings_txtproxyhost.Visible = true;
-            this.__settings_txtproxyhost.Font = new System.Drawing.Font(this.__settings_txtproxyhost.Font.Name, ((float)(9)), this.__settings_txtproxyhost.Font.Style);
+            this.__settings_txtproxyhost.Font = new System.Drawing.Font(this.__settings_txtproxyhost.Font.Name, 9F, this.__settings_txtproxyhost.Font.Style);
             this.__settings_txtproxyhost.multiline = false;
             this.__settings_txtproxyhost.AddEvents();
             this.__settings_panelconnection.Controls.Add(this.__settings_txtproxyhost); 
