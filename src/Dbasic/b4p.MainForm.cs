@@ -403,17 +403,17 @@ namespace Dbasic {
       }
     }
     private string __main_sendtree() {
-      string var__main_answer = "";
+      string var__main_credits = "";
       string var__main_alert = "";
       string var__main_smsid = "";
       try {
-        var__main_answer = this.__xml_getxmltag(this.var__core_result,"Credits");
+        var__main_credits = this.__xml_getxmltag(this.var__core_result,"Credits");
         var__main_smsid = this.__xml_getxmltag(this.var__core_result,"SmsID");
-        this.__main_lblcreditscounter.Text = var__main_answer;
-        this.var__core_credits = var__main_answer;
+        this.__main_lblcreditscounter.Text = var__main_credits;
+        this.var__core_credits = var__main_credits;
         this.__settings_savesettings();
         this.__xml_addxmlrecord(this.__main_txttophone.Text,this.__main_txtfromphone.Text,this.__main_txtmessage.Text,var__main_smsid,"403");
-        var__main_alert = "Сообщение отправлено.\r\nНа вашем счете осталось "+var__main_answer+" кредита(ов)";
+        var__main_alert = "Сообщение отправлено.\r\nНа вашем счете осталось "+var__main_credits+" кредита(ов)";
         System.Windows.Forms.MessageBox.Show(var__main_alert,"Успешная отправка",System.Windows.Forms.MessageBoxButtons.OK,System.Windows.Forms.MessageBoxIcon.Information,System.Windows.Forms.MessageBoxDefaultButton.Button1);
         return "";
       }

@@ -107,7 +107,7 @@ namespace Dbasic
 		{
 			string var__settings_s = "";
 			int skipTo = 0;
-			bool var__settings_need_id_password;
+			bool handled;
 			string var__settings_nodename;
 			try
 			{
@@ -163,7 +163,7 @@ namespace Dbasic
 								}
 							}
 						}
-						var__settings_need_id_password = false;
+						handled = false;
 						var__settings_nodename = __xml_rdr.Name;
 						// Runs once for any element with a non-empty name. With an empty name, the
 						// name becomes "0" and the second pass breaks.
@@ -183,7 +183,7 @@ namespace Dbasic
 								{
 									var__core_id = "";
 								}
-								var__settings_need_id_password = true;
+								handled = true;
 							}
 							else if (var__settings_nodename == "password")
 							{
@@ -196,7 +196,7 @@ namespace Dbasic
 								{
 									var__core_password = "";
 								}
-								var__settings_need_id_password = true;
+								handled = true;
 							}
 							else if (var__settings_nodename == "credits")
 							{
@@ -211,7 +211,7 @@ namespace Dbasic
 								{
 									var__core_credits = "0";
 								}
-								var__settings_need_id_password = true;
+								handled = true;
 							}
 							else if (var__settings_nodename == "use_proxy")
 							{
@@ -224,7 +224,7 @@ namespace Dbasic
 								{
 									var__core_useproxy = "false";
 								}
-								var__settings_need_id_password = true;
+								handled = true;
 							}
 							else if (var__settings_nodename == "proxy_host")
 							{
@@ -237,7 +237,7 @@ namespace Dbasic
 								{
 									var__core_proxyhost = "";
 								}
-								var__settings_need_id_password = true;
+								handled = true;
 							}
 							else if (var__settings_nodename == "proxy_port")
 							{
@@ -250,7 +250,7 @@ namespace Dbasic
 								{
 									var__core_proxyport = "";
 								}
-								var__settings_need_id_password = true;
+								handled = true;
 							}
 							else if (var__settings_nodename == "proxy_login")
 							{
@@ -263,7 +263,7 @@ namespace Dbasic
 								{
 									var__core_proxylogin = "";
 								}
-								var__settings_need_id_password = true;
+								handled = true;
 							}
 							else if (var__settings_nodename == "proxy_password")
 							{
@@ -276,9 +276,9 @@ namespace Dbasic
 								{
 									var__core_proxypassword = "";
 								}
-								var__settings_need_id_password = true;
+								handled = true;
 							}
-							if (var__settings_need_id_password || var__settings_nodename != "")
+							if (handled || var__settings_nodename != "")
 							{
 								break;
 							}
