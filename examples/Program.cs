@@ -1,6 +1,6 @@
 using System;
 
-// Calls each shipped library's jobs and prints what came back.
+// Calls each shipped library and prints what came back.
 static class Program
 {
     [STAThread]

@@ -62,7 +62,7 @@ public sealed class Gateway : IDisposable
 }
 
 /// <summary>
-/// The program's jobs that reach the gateway and the contact picker, each from its real start.
+/// What the program does through the gateway and the contact picker, each from its real start.
 /// </summary>
 public class NetworkTests
 {

@@ -6,7 +6,7 @@ using Dbasic.EnhancedControls;
 using Xunit;
 
 /// <summary>
-/// The program's offline jobs, each from its real start.
+/// What the program does offline, each from its real start.
 /// </summary>
 public class ProgramTests
 {
@@ -119,7 +119,7 @@ public class ProgramTests
     /// <summary>
     /// Gives the three status icons, blank in the build, a colour each, so that rows tell them apart.
     /// </summary>
-    public static void MarkStatusIcons(ProgramDriver p)
+    internal static void MarkStatusIcons(ProgramDriver p)
     {
         p.Ui(() =>
         {
