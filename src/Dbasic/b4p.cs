@@ -459,7 +459,6 @@ public partial class b4p
 
     private string __screen_resize()
     {
-    string B4PRETURN = "";
     int progress = 0;
     // The resume point comes from err__screen_resize, which the catch block sets before calling
     // this method again. Only the values 1 to 3 are honoured; they are reset to 0 at once so a
@@ -563,8 +562,7 @@ public partial class b4p
             lastError = e;
             err__screen_resize = progress;
             localVars = new string[ 0 ];
-            B4PRETURN = __screen_resize( ) ;
-            return B4PRETURN;
+            return __screen_resize( ) ;
         }
         ShowError( e, "__screen_resize" );
         return "";
