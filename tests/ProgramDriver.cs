@@ -31,6 +31,7 @@ public sealed class ProgramDriver : IDisposable
     // control, so all programs run, one after another, on one thread that makes the first control.
     private static readonly System.Collections.Concurrent.BlockingCollection<Action> uiWork = new System.Collections.Concurrent.BlockingCollection<Action>();
 
+    /// <summary>Runs the static constructor, so that the UI thread makes the first control.</summary>
     public static void EnsureUiThread()
     {
     }
